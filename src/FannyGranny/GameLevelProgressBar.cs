@@ -142,11 +142,11 @@ namespace FannyGranny
             {
                 // The frame is anchored to the bottom edge with a 3px margin. Its height is scaled
                 // while pulsing so it grows upward, not off the screen.
-                Pos = new Vector2(OFFSET_X, Game1.GAME_HEIGHT - FrameHeight * currentScale - 3);
+                Pos = new Vector2(OFFSET_X, Game1.viewportHeight - FrameHeight * currentScale - 3);
             }
             else
             {
-                Pos = new Vector2(OFFSET_X, Game1.GAME_HEIGHT - FrameHeight - 3);
+                Pos = new Vector2(OFFSET_X, Game1.viewportHeight - FrameHeight - 3);
             }
         }
     }

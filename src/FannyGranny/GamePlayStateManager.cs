@@ -11,7 +11,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using RalviVel.jkLib.Utils;
 using System.IO;
 using FannyGranny;
 

@@ -19,17 +19,17 @@ namespace FannyGranny
     {
         public bool IsInLeftLane
         {
-            get { return currentLane == (int)eLane.LEFT;}
+            get { return currentLane == (int)RoadItems.eLane.LEFT;}
         }
 
         public bool IsInMiddleLane
         {
-            get { return currentLane == (int)eLane.MID; }
+            get { return currentLane == (int)RoadItems.eLane.MID; }
         }
 
         public bool IsInRightLane
         {
-            get { return currentLane == (int)eLane.RIGHT; }
+            get { return currentLane == (int)RoadItems.eLane.RIGHT; }
         }
 
         //Player Physics
@@ -60,7 +60,7 @@ namespace FannyGranny
         byte alpha = 255;
 
         //My properties
-        int currentLane = (int)eLane.MID;
+        int currentLane = (int)RoadItems.eLane.MID;
         List<RoadItems.RoadItemInfo> listCarsPassed = new List<RoadItems.RoadItemInfo>(20);
 
         //Player Graphics
@@ -300,7 +300,7 @@ namespace FannyGranny
             currentFadeTime = fadeTimeInit;
             currentPauseTime = 0;
             alpha = 255;
-            currentLane = (int)eLane.MID;
+            currentLane = (int)RoadItems.eLane.MID;
 
             isBoosting = false;
             currentBoostTime = 0;
@@ -374,17 +374,17 @@ namespace FannyGranny
             }
             desiredPos = newPos;
 
-            if (this.currentLane < (int)eLane.MID)
+            if (this.currentLane < (int)RoadItems.eLane.MID)
             {
                 // The car is in a left lane, need to move position over to the left
                 int renderY = (int)currentCarY + (int)(currentPlayerSprite.Height * playerScale);
-                desiredPos -= (((int)eLane.MID - currentLane) * theRoad.GetLaneWidth(renderY) * theRoad.GetReciprocalScale(renderY));
+                desiredPos -= (((int)RoadItems.eLane.MID - currentLane) * theRoad.GetLaneWidth(renderY) * theRoad.GetReciprocalScale(renderY));
             }
-            else if (this.currentLane > (int)eLane.MID)
+            else if (this.currentLane > (int)RoadItems.eLane.MID)
             {
                 // The car is in a right lane, need to move position over to the right
                 int renderY = (int)currentCarY + (int)(currentPlayerSprite.Height * playerScale);
-                desiredPos += ((currentLane - (int)eLane.MID) * theRoad.GetLaneWidth(renderY) * theRoad.GetReciprocalScale(renderY));
+                desiredPos += ((currentLane - (int)RoadItems.eLane.MID) * theRoad.GetLaneWidth(renderY) * theRoad.GetReciprocalScale(renderY));
             }
         }
 
@@ -739,7 +739,7 @@ namespace FannyGranny
             // blocked by jumping.
             if (input.IsPlayerLeft(theGame.PlayerIndex))
             {
-                if (currentLane > (int)eLane.LEFT)
+                if (currentLane > (int)RoadItems.eLane.LEFT)
                 {
                     LaneHopLeft();
                 }
@@ -939,15 +939,15 @@ namespace FannyGranny
 
                             switch (this.currentLane)
                             {
-                                case (int)eLane.LEFT:
+                                case (int)RoadItems.eLane.LEFT:
                                     isSpecialCircumstance = (item1.lane == RoadItems.eLane.LEFT || item2.lane == RoadItems.eLane.LEFT);
                                     break;
 
-                                case (int)eLane.MID:
+                                case (int)RoadItems.eLane.MID:
                                     isSpecialCircumstance = (item1.lane == RoadItems.eLane.MID || item2.lane == RoadItems.eLane.MID);
                                     break;
 
-                                case (int)eLane.RIGHT:
+                                case (int)RoadItems.eLane.RIGHT:
                                     isSpecialCircumstance = (item1.lane == RoadItems.eLane.RIGHT || item2.lane == RoadItems.eLane.RIGHT);
                                     break;
                                 default:
@@ -958,15 +958,15 @@ namespace FannyGranny
                             {
                                 switch (this.laneBeforeHop)
                                 {
-                                    case (int)eLane.LEFT:
+                                    case (int)RoadItems.eLane.LEFT:
                                         isSpecialCircumstance = (item1.lane == RoadItems.eLane.LEFT || item2.lane == RoadItems.eLane.LEFT);
                                         break;
 
-                                    case (int)eLane.MID:
+                                    case (int)RoadItems.eLane.MID:
                                         isSpecialCircumstance = (item1.lane == RoadItems.eLane.MID || item2.lane == RoadItems.eLane.MID);
                                         break;
 
-                                    case (int)eLane.RIGHT:
+                                    case (int)RoadItems.eLane.RIGHT:
                                         isSpecialCircumstance = (item1.lane == RoadItems.eLane.RIGHT || item2.lane == RoadItems.eLane.RIGHT);
                                         break;
                                     default:

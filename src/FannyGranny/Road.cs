@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using ProjectMercury;
 using ProjectMercury.Emitters;
-using ProjectMercury.Emitters.Components;
 using ProjectMercury.Modifiers;
 using Microsoft.Xna.Framework.Input;
 using BelnoTor;

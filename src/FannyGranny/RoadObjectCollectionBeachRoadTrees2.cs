@@ -79,9 +79,9 @@ namespace FannyGranny
                     // arguments the grassy willow uses.
                     ro.xOffset = this.CalcXOffset(OFFSET_PALM, 8, offset);
                     
-                    // The placement is cast to Road.Side to choose the shadow shift: 1 on the left
-                    // and -15 for any other side.
-                    if ((Road.Side)ePosition == Road.Side.kLeft)
+                    // The placement chooses the shadow shift: 1 on the left and -15 for any other
+                    // side.
+                    if (ePosition == Position.leftOfRoad)
                     {
                         ro.shadowOffsetX = SHADOW_OFFSET_X_TREE_LEFT;
                     }

@@ -88,10 +88,10 @@ namespace FannyGranny
                    ro.scaleFactor = 1;
                    ro.xOffset = this.CalcXOffset(OFFSET_LAMP, 0, offset);
 
-                   // The placement is compared as a Road.Side through a cast of its underlying
-                   // value. SHADOW_OFFSET_X_LEFT and SHADOW_OFFSET_X_RIGHT are both 2, so either
+                   // The placement chooses the side.
+                   // SHADOW_OFFSET_X_LEFT and SHADOW_OFFSET_X_RIGHT are both 2, so either
                    // branch gives the same shift.
-                   if ((Road.Side)ePosition == Road.Side.kLeft)
+                   if (ePosition == Position.leftOfRoad)
                    {
                        ro.shadowOffsetX = SHADOW_OFFSET_X_LEFT;
                    }

@@ -988,86 +988,95 @@ namespace FannyGranny
             {
                 for (int j = 0; j < zoneSize; j++)
                 {
-                    // World Y of this slot. Example: index 3 with a segment size of 200 gives 600.
-                    float segmentNumber = index * roadSegmentSize;
-                    RoadObject ro = null;
-                    List<RoadObject> roList = new List<RoadObject>(); // do not use pool here because each slot is only filled once
-                    int next;
-                    bool isNextPattern = false;
-                    // Every pattern is advanced once per segment, even the flag patterns whose
-                    // results go unused, so their cycles stay aligned with the road.
-                    next = patternLeftRoadInner.getNextPatternNumber(ref isNextPattern);
-                    if (isNextPattern)
-                    {
-                        GenerateNextPattern(patternLeftRoadInner);
-                    }
-
-                    isNextPattern = false;
-                    int nextRight = patternRightRoadInner.getNextPatternNumber(ref isNextPattern);
-                    if (isNextPattern)
-                    {
-                        GenerateNextPattern(patternRightRoadInner);
-                    }
-                    isNextPattern = false;
-                    int nextSign = patternRightSigns.getNextPatternNumber(ref isNextPattern);
-                    if (isNextPattern)
-                    {
-                        GenerateNextPattern(patternRightSigns);
-                    }
-                    isNextPattern = false;
-                    patternLeftFlags.getNextPatternNumber(ref isNextPattern);
-                    if (isNextPattern)
-                    {
-                        GenerateNextPattern(patternLeftFlags);
-                    }
-                    isNextPattern = false;
-                    patternRightFlags.getNextPatternNumber(ref isNextPattern);
-                    if (isNextPattern)
-                    {
-                        GenerateNextPattern(patternRightFlags);
-                    }
-
-
-                    // left inner 
-                    ro = roadObjectCollectionCurrentLeftRoadInner.GetRoadObject(next,
-                                                                                RoadObjectCollection.Position.leftOfRoad,
-                                                                                0f);
-
-                    if (ro != null)
-                    {
-                        ro.yWorldPos = segmentNumber;
-                        roList.Add(ro);
-                    }
-                    // right inner 
-                    ro = roadObjectCollectionCurrentRightRoadInner.GetRoadObject(nextRight,
-                                                                                 RoadObjectCollection.Position.
-                                                                                     rightOfRoad, 0f);
-
-                    if (ro != null)
-                    {
-                        ro.yWorldPos = segmentNumber;
-                        // invert if road is on the right
-                        if (ro.invertXPos)
-                        {
-                            ro.xOffset = -ro.xOffset;
-                        }
-
-                        roList.Add(ro);
-                    }
-                    // sign left
-                    ro = roadObjectCollectionCurrentSigns.GetRoadObject(nextSign,
-                                                                        RoadObjectCollection.Position.leftOfRoad, 0f);
-
-                    if (ro != null)
-                    {
-                        ro.yWorldPos = segmentNumber;
-                        roList.Add(ro);
-                    }
-
-                    roadObjectsFixedSize[index] = roList;
+                    // do not use pool here because each slot is only filled once
+                    roadObjectsFixedSize[index] = GenerateSegmentRoadObjects(index, new List<RoadObject>());
                     index++;
                 }
             }
+        }
+
+        /// <summary>
+        /// Advances every pattern by one segment and fills roList with the objects of segment
+        /// index.
+        /// </summary>
+        protected List<RoadObject> GenerateSegmentRoadObjects(int index, List<RoadObject> roList)
+        {
+            // World Y of this slot. Example: index 3 with a segment size of 200 gives 600.
+            float segmentNumber = index * roadSegmentSize;
+            RoadObject ro = null;
+            int next;
+            bool isNextPattern = false;
+            // Every pattern is advanced once per segment, even the flag patterns whose
+            // results go unused, so their cycles stay aligned with the road.
+            next = patternLeftRoadInner.getNextPatternNumber(ref isNextPattern);
+            if (isNextPattern)
+            {
+                GenerateNextPattern(patternLeftRoadInner);
+            }
+
+            isNextPattern = false;
+            int nextRight = patternRightRoadInner.getNextPatternNumber(ref isNextPattern);
+            if (isNextPattern)
+            {
+                GenerateNextPattern(patternRightRoadInner);
+            }
+            isNextPattern = false;
+            int nextSign = patternRightSigns.getNextPatternNumber(ref isNextPattern);
+            if (isNextPattern)
+            {
+                GenerateNextPattern(patternRightSigns);
+            }
+            isNextPattern = false;
+            patternLeftFlags.getNextPatternNumber(ref isNextPattern);
+            if (isNextPattern)
+            {
+                GenerateNextPattern(patternLeftFlags);
+            }
+            isNextPattern = false;
+            patternRightFlags.getNextPatternNumber(ref isNextPattern);
+            if (isNextPattern)
+            {
+                GenerateNextPattern(patternRightFlags);
+            }
+
+
+            // left inner 
+            ro = roadObjectCollectionCurrentLeftRoadInner.GetRoadObject(next,
+                                                                        RoadObjectCollection.Position.leftOfRoad,
+                                                                        0f);
+
+            if (ro != null)
+            {
+                ro.yWorldPos = segmentNumber;
+                roList.Add(ro);
+            }
+            // right inner 
+            ro = roadObjectCollectionCurrentRightRoadInner.GetRoadObject(nextRight,
+                                                                         RoadObjectCollection.Position.
+                                                                             rightOfRoad, 0f);
+
+            if (ro != null)
+            {
+                ro.yWorldPos = segmentNumber;
+                // invert if road is on the right
+                if (ro.invertXPos)
+                {
+                    ro.xOffset = -ro.xOffset;
+                }
+
+                roList.Add(ro);
+            }
+            // sign left
+            ro = roadObjectCollectionCurrentSigns.GetRoadObject(nextSign,
+                                                                RoadObjectCollection.Position.leftOfRoad, 0f);
+
+            if (ro != null)
+            {
+                ro.yWorldPos = segmentNumber;
+                roList.Add(ro);
+            }
+
+            return roList;
         }
 
         private void DrawImage(SpriteBatch spriteBatch, Texture2D texture, float x, float y, float scale, int ox, int oy)

@@ -39,7 +39,7 @@ namespace FannyGranny
             KickSprite ks = transientsPool.New(id);
             // Text sprites get no texture, zero frame size and zero animate speed; the font and
             // text carry the look instead.
-            ks.Init(null, pos, new Point(0, 0), 0, new Point(0, 0), new Point(1, 2), Vector2.Zero, 0);
+            ks.Init(null, pos, new Point(0, 0), 0, new Point(0, 0), new Point(1, 2), Vector2.Zero, 0, null, 0, false);
             ks.LayerDepth = layerDepth;
             // The StringBuilder is held by reference, so later edits by the caller show up in the
             // drawn text.
@@ -58,7 +58,7 @@ namespace FannyGranny
         public virtual KickSprite Add(Vector2 pos, string text, float layerDepth, string id, Color colour, float scale)
         {
             KickSprite ks = transientsPool.New(id);
-            ks.Init(null, pos, new Point(0, 0), 0, new Point(0, 0), new Point(1, 2), Vector2.Zero, 0);
+            ks.Init(null, pos, new Point(0, 0), 0, new Point(0, 0), new Point(1, 2), Vector2.Zero, 0, null, 0, false);
             ks.LayerDepth = layerDepth;
             ks.Text = text;
 
@@ -83,7 +83,7 @@ namespace FannyGranny
         public virtual KickSprite Add(Vector2 pos, float layerDepth, int animateSpeed, string id)
         {
             KickSprite ks = transientsPool.New(id);
-            ks.Init(Texture, pos, FrameDimensions, 0, new Point(0, 0), SheetDimensions, Vector2.Zero, animateSpeed);
+            ks.Init(Texture, pos, FrameDimensions, 0, new Point(0, 0), SheetDimensions, Vector2.Zero, animateSpeed, null, 0, false);
             ks.NumFramesToAnimate = NumFramesToAnimate;
 
             Point myOrigin = Origin;

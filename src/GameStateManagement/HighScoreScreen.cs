@@ -16,8 +16,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
-using FannyGranny.Particles;
-using FannyGranny.HighScores;
 using System.Text;
 
 using FannyGranny;
@@ -44,7 +42,7 @@ namespace GameStateManagement
         /// In XNA, multiplying a Color by a float scales every channel, alpha included, and clamps
         /// each at 255.
         /// </summary>
-        static Microsoft.Xna.Framework.Graphics.Color[] arrFontColours = { Color.Red * 3f, Color.Yellow * 3f, Color.Orange * 3f, Color.Green * 3f, new Color(255, 215, 0), new Color(0, 255, 127), Color.Cyan, Color.Magenta, new Color(255, 20, 147) };//Gold = 255, 215, 0  SpringGreen = 0, 255, 127
+        static Microsoft.Xna.Framework.Color[] arrFontColours = { Color.Red * 3f, Color.Yellow * 3f, Color.Orange * 3f, Color.Green * 3f, new Color(255, 215, 0), new Color(0, 255, 127), Color.Cyan, Color.Magenta, new Color(255, 20, 147) };//Gold = 255, 215, 0  SpringGreen = 0, 255, 127
         int numHighscoreFonts = arrFontColours.Length;
         /// <summary>
         /// Starts at the full period, so the first colour step comes one period after the screen
