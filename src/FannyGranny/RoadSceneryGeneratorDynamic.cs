@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using BelnoTor;
 
 namespace FannyGranny
 {
@@ -54,13 +55,24 @@ namespace FannyGranny
                 {
                     foreach (RoadObject ro in roList)
                     {
+                        poolSprites.Return((AutomatedSprite)ro.sprite);
                         poolRoadObjects.Return(ro);
                     }
                     roList.Clear();
                     poolListRoadObjects.Return(roList);
                 }
 
-                roadObjects[slot] = GenerateSegmentRoadObjects(currentSegmentNum, poolListRoadObjects.New("roList"));
+                roList = GenerateSegmentRoadObjects(currentSegmentNum, poolListRoadObjects.New("roList"));
+
+                // Each object is drawn by a pooled sprite cut from its collection's sheet.
+                foreach (RoadObject ro in roList)
+                {
+                    AutomatedSprite sprite = poolSprites.New("ros");
+                    sprite.Init(GetRoadObjectTexture(ro.typeInt, ro.collection), Vector2.Zero, new Point((int)ro.fw, (int)ro.fh), 0,
+                                Point.Zero, GetRoadObjectSpriteSheetDimensions(ro.typeInt, ro.collection), Vector2.Zero, null, 0);
+                    ro.sprite = sprite;
+                }
+                roadObjects[slot] = roList;
                 currentSegmentNum++;
             }
         }
