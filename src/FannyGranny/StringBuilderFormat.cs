@@ -1,7 +1,8 @@
 /*
  * Garbage-free number and format appending for the HUD, frame counter and high score table, which
  * rebuild their text every frame: Concat appends an int's digits without making a string, and
- * ConcatFormat fills the {0}, {1} and {2} places of a format string with its arguments.
+ * ConcatFormat fills the {0}, {1} and {2} places of a format string with its arguments; an int's
+ * place may give its least number of digits with zeros, as {0:00}.
  */
 namespace System.Text
 {
@@ -11,6 +12,14 @@ namespace System.Text
         /// Appends the decimal digits of val, with a leading '-' when it is negative.
         /// </summary>
         public static StringBuilder Concat(this StringBuilder sb, int val)
+        {
+            return sb.Concat(val, 1);
+        }
+
+        /// <summary>
+        /// As Concat, padding with leading zeros to at least minDigits digits.
+        /// </summary>
+        public static StringBuilder Concat(this StringBuilder sb, int val, int minDigits)
         {
             long value = val;
             if (value < 0)
@@ -25,7 +34,7 @@ namespace System.Text
                 sb.Append((char)('0' + value % 10));
                 value /= 10;
             }
-            while (value > 0);
+            while (value > 0 || sb.Length - start < minDigits);
 
             // The digits went in lowest first, so they are turned round in place.
             for (int i = start, j = sb.Length - 1; i < j; i++, j--)
@@ -49,32 +58,38 @@ namespace System.Text
         }
 
         /// <summary>
-        /// Copies formatString, putting each argument where its {n} stands.
+        /// Copies formatString, putting each argument where its {n} or {n:00} stands.
         /// </summary>
         public static StringBuilder ConcatFormat<A, B, C>(this StringBuilder sb, string formatString, A arg1, B arg2, C arg3)
         {
             for (int i = 0; i < formatString.Length; i++)
             {
                 char c = formatString[i];
-                if (c == '{' && i + 2 < formatString.Length && formatString[i + 2] == '}')
+                int end = (c == '{') ? formatString.IndexOf('}', i) : -1;
+                if (end < 0)
                 {
-                    switch (formatString[i + 1])
-                    {
-                        case '0': ConcatArg(sb, arg1); i += 2; continue;
-                        case '1': ConcatArg(sb, arg2); i += 2; continue;
-                        case '2': ConcatArg(sb, arg3); i += 2; continue;
-                    }
+                    sb.Append(c);
+                    continue;
                 }
-                sb.Append(c);
+
+                // The zeros after the colon give the least number of digits.
+                int minDigits = Math.Max(end - i - 3, 1);
+                switch (formatString[i + 1])
+                {
+                    case '0': ConcatArg(sb, arg1, minDigits); break;
+                    case '1': ConcatArg(sb, arg2, minDigits); break;
+                    case '2': ConcatArg(sb, arg3, minDigits); break;
+                }
+                i = end;
             }
 
             return sb;
         }
 
-        static void ConcatArg<T>(StringBuilder sb, T arg)
+        static void ConcatArg<T>(StringBuilder sb, T arg, int minDigits)
         {
             if (arg is int)
-                sb.Concat((int)(object)arg);
+                sb.Concat((int)(object)arg, minDigits);
             else
                 sb.Append(arg);
         }
