@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -24,6 +26,10 @@ namespace FannyGranny
             Content.RootDirectory = "Content";
             Window.Title = "Error: " + exception.Message;
             Console.Error.WriteLine(exception);
+
+            // The failed game's GL context waits in MonoGame's list of contexts to delete, but its
+            // window is already gone, and deleting it then crashes the driver: it is dropped.
+            ((List<IntPtr>)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         }
 
         protected override void LoadContent()
