@@ -687,7 +687,7 @@ namespace FannyGranny
 
         public void PlayPlayerSkidSound()
         {
-            arrSiSkid[0].Play();
+            arrSiSkid[ciSkid % SIZE_SOUND_BUF].Play();
 
             ciSkid++;
         }
