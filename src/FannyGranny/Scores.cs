@@ -1,8 +1,7 @@
 /*
  * Holds the point values for driving events and collectable pickups as static fields, so every
  * part of the game reads the same numbers. InitScores rescales them in place by a difficulty
- * multiplier. It must therefore run once, before scoring starts, for the values to match the
- * chosen difficulty.
+ * multiplier before each game, from the base values whatever the last game's difficulty was.
  */
 using System;
 
@@ -32,14 +31,22 @@ namespace FannyGranny
         public static int boostCollectorScore = 500;
 
         /// <summary>
+        /// The multiplier the values hold now; 1 for the base values.
+        /// </summary>
+        private static float currentModifier = 1.0f;
+
+        /// <summary>
         /// If the player is on hard mode the scores are worth a bit more
         /// </summary>
         public static void InitScores(float modifier)
         {
             // Each value is multiplied as float, rounded to two decimals as double, then cast to
             // int, which truncates. For example, positionScore 10 with modifier 1.25 gives 12.5,
-            // which the rounding keeps, and then becomes 12. Because the fields are overwritten, a
-            // second call multiplies again: two calls with 1.5 leave nearMissScore at 11250.
+            // which the rounding keeps, and then becomes 12. The fields hold the last multiplier,
+            // so they are scaled by the change from it: Hard then Easy leaves nearMissScore at 2500.
+            float newModifier = modifier;
+            modifier /= currentModifier;
+            currentModifier = newModifier;
             positionScore = (int)System.Math.Round(positionScore * modifier, 2);
             nearMissScore = (int)System.Math.Round(nearMissScore * modifier, 2);
             checkpointScore = (int)System.Math.Round(checkpointScore * modifier, 2);
