@@ -50,8 +50,9 @@ namespace FannyGranny
             {
                 return;
             }
-            // Nothing in this class ever sets isEnabled back to false.
-            sampleDist = 0f;
+            // Nothing in this class ever sets isEnabled back to false. The sample spread is the
+            // effect's full one; the speed sets only the strength.
+            sampleDist = 1f;
             isEnabled = true;
         }
 
