@@ -197,6 +197,9 @@ namespace FannyGranny.Tests
                 game.Hold(Keys.Up, 2);
                 Assert.True(player.Speed > speed);
                 Assert.True(game.GamePlayStateManager.Score > 0);
+                speed = player.Speed;
+                game.Hold(Keys.Down, 0.5);
+                Assert.True(player.Speed < speed);
             });
         }
 
