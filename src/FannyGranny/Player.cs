@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using BelnoTor;
+using static FannyGranny.RoadItems;
 
 namespace FannyGranny
 {
@@ -19,17 +20,17 @@ namespace FannyGranny
     {
         public bool IsInLeftLane
         {
-            get { return currentLane == (int)RoadItems.eLane.LEFT;}
+            get { return currentLane == (int)eLane.LEFT;}
         }
 
         public bool IsInMiddleLane
         {
-            get { return currentLane == (int)RoadItems.eLane.MID; }
+            get { return currentLane == (int)eLane.MID; }
         }
 
         public bool IsInRightLane
         {
-            get { return currentLane == (int)RoadItems.eLane.RIGHT; }
+            get { return currentLane == (int)eLane.RIGHT; }
         }
 
         //Player Physics
@@ -60,7 +61,7 @@ namespace FannyGranny
         byte alpha = 255;
 
         //My properties
-        int currentLane = (int)RoadItems.eLane.MID;
+        int currentLane = (int)eLane.MID;
         List<RoadItems.RoadItemInfo> listCarsPassed = new List<RoadItems.RoadItemInfo>(20);
 
         //Player Graphics
@@ -300,7 +301,7 @@ namespace FannyGranny
             currentFadeTime = fadeTimeInit;
             currentPauseTime = 0;
             alpha = 255;
-            currentLane = (int)RoadItems.eLane.MID;
+            currentLane = (int)eLane.MID;
 
             isBoosting = false;
             currentBoostTime = 0;
@@ -374,17 +375,17 @@ namespace FannyGranny
             }
             desiredPos = newPos;
 
-            if (this.currentLane < (int)RoadItems.eLane.MID)
+            if (this.currentLane < (int)eLane.MID)
             {
                 // The car is in a left lane, need to move position over to the left
                 int renderY = (int)currentCarY + (int)(currentPlayerSprite.Height * playerScale);
-                desiredPos -= (((int)RoadItems.eLane.MID - currentLane) * theRoad.GetLaneWidth(renderY) * theRoad.GetReciprocalScale(renderY));
+                desiredPos -= (((int)eLane.MID - currentLane) * theRoad.GetLaneWidth(renderY) * theRoad.GetReciprocalScale(renderY));
             }
-            else if (this.currentLane > (int)RoadItems.eLane.MID)
+            else if (this.currentLane > (int)eLane.MID)
             {
                 // The car is in a right lane, need to move position over to the right
                 int renderY = (int)currentCarY + (int)(currentPlayerSprite.Height * playerScale);
-                desiredPos += ((currentLane - (int)RoadItems.eLane.MID) * theRoad.GetLaneWidth(renderY) * theRoad.GetReciprocalScale(renderY));
+                desiredPos += ((currentLane - (int)eLane.MID) * theRoad.GetLaneWidth(renderY) * theRoad.GetReciprocalScale(renderY));
             }
         }
 
@@ -739,7 +740,7 @@ namespace FannyGranny
             // blocked by jumping.
             if (input.IsPlayerLeft(theGame.PlayerIndex))
             {
-                if (currentLane > (int)RoadItems.eLane.LEFT)
+                if (currentLane > (int)eLane.LEFT)
                 {
                     LaneHopLeft();
                 }
@@ -939,15 +940,15 @@ namespace FannyGranny
 
                             switch (this.currentLane)
                             {
-                                case (int)RoadItems.eLane.LEFT:
+                                case (int)eLane.LEFT:
                                     isSpecialCircumstance = (item1.lane == RoadItems.eLane.LEFT || item2.lane == RoadItems.eLane.LEFT);
                                     break;
 
-                                case (int)RoadItems.eLane.MID:
+                                case (int)eLane.MID:
                                     isSpecialCircumstance = (item1.lane == RoadItems.eLane.MID || item2.lane == RoadItems.eLane.MID);
                                     break;
 
-                                case (int)RoadItems.eLane.RIGHT:
+                                case (int)eLane.RIGHT:
                                     isSpecialCircumstance = (item1.lane == RoadItems.eLane.RIGHT || item2.lane == RoadItems.eLane.RIGHT);
                                     break;
                                 default:
@@ -958,15 +959,15 @@ namespace FannyGranny
                             {
                                 switch (this.laneBeforeHop)
                                 {
-                                    case (int)RoadItems.eLane.LEFT:
+                                    case (int)eLane.LEFT:
                                         isSpecialCircumstance = (item1.lane == RoadItems.eLane.LEFT || item2.lane == RoadItems.eLane.LEFT);
                                         break;
 
-                                    case (int)RoadItems.eLane.MID:
+                                    case (int)eLane.MID:
                                         isSpecialCircumstance = (item1.lane == RoadItems.eLane.MID || item2.lane == RoadItems.eLane.MID);
                                         break;
 
-                                    case (int)RoadItems.eLane.RIGHT:
+                                    case (int)eLane.RIGHT:
                                         isSpecialCircumstance = (item1.lane == RoadItems.eLane.RIGHT || item2.lane == RoadItems.eLane.RIGHT);
                                         break;
                                     default:
