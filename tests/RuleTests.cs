@@ -88,6 +88,8 @@ namespace FannyGranny.Tests
                 Assert.True(state.RemainingTimeSecs > 30);
                 game.Run(0.2);
                 Assert.Equal(1f, game.ShaderRadialBlur.DessatAmount);
+                game.Run(1);
+                Assert.True(state.HUD.LevelProgressBar.Val < 0.5f);
             });
         }
 

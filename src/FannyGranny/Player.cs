@@ -1417,9 +1417,8 @@ namespace FannyGranny
             }
             
 
-            // Progress wraps every 375000 world units, so the level bar restarts at the start of
-            // each section.
-            sectionWorldPosition = worldPosition % 375000f;
+            // Progress wraps every section, so the level bar restarts after each checkpoint.
+            sectionWorldPosition = worldPosition % Road.NUM_YWORLD_POSITIONS_PER_SECTION;
             theGame.GamePlayStateManager.HUD.LevelProgressBar.SetLogicalValue((float)sectionWorldPosition);
         }
     }

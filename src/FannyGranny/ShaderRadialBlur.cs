@@ -50,9 +50,8 @@ namespace FannyGranny
             {
                 return;
             }
-            // Nothing in this class ever sets isEnabled back to false. The sample spread is the
-            // effect's full one; the speed sets only the strength.
-            sampleDist = 1f;
+            // Nothing in this class ever sets isEnabled back to false.
+            sampleDist = 0f;
             isEnabled = true;
         }
 
