@@ -193,6 +193,12 @@ namespace FannyGranny.Tests
                 Assert.True(player.IsInMiddleLane);
                 game.Press(Keys.Left);
                 Assert.True(player.IsInLeftLane);
+                game.Press(Keys.Right);
+                game.PressTogether(Keys.Left, Keys.Right);
+                Assert.True(player.IsInLeftLane);
+                game.GamePlayStateManager.HUD.ShowPopOutAlien();
+                game.Run(1);
+                Assert.Equal(255, ((BelnoTor.Sprite)Field(Field(game.GamePlayStateManager.HUD, "popOutAlien"), "speechBubbleSprite")).Colour.A);
                 float speed = player.Speed;
                 game.Hold(Keys.Up, 2);
                 Assert.True(player.Speed > speed);

@@ -49,6 +49,7 @@ namespace FannyGranny.Tests
         {
             Scores.InitScores(1.5f);
             Assert.Equal(7500, Scores.nearMissScore);
+            Assert.Equal(15000, Scores.fancyPassScore);
             Scores.InitScores(0.5f);
             Assert.Equal(2500, Scores.nearMissScore);
             Assert.Equal(5, Scores.positionScore);
@@ -207,6 +208,12 @@ namespace FannyGranny.Tests
             options.MusicVolume = 90;
             options.SaveOptions(device);
             Assert.Equal("not xml", File.ReadAllText(Path.Combine(folder, "Fanny Granny's Great Escape", "options.xml")));
+
+            File.WriteAllText(Path.Combine(folder, "Fanny Granny's Great Escape", "highscores.xml"), "not xml");
+            HighScores scores = new HighScores();
+            scores.Initialize(device);
+            Assert.False(scores.CanSave);
+            Assert.Equal("TopGran", scores.mainGameHighScores.PlayerName[0]);
         }
 
         [Fact]
@@ -247,6 +254,24 @@ namespace FannyGranny.Tests
                 Assert.True(cue.IsPlaying);
                 cue.Stop(AudioStopOptions.Immediate);
             }
+        }
+
+        [Fact]
+        public void MessageBox_ButtonPromptsAreDrawnUnderTheMessage()
+        {
+            TestGame.Play(game =>
+            {
+                game.ToMainMenu();
+                NewMessageBoxScreen onlyA = new NewMessageBoxScreen("Sure?", null, null, true, false);
+                NewMessageBoxScreen onlyB = new NewMessageBoxScreen("Sure?", null, null, false, true);
+                game.screenManager.AddScreen(new NewMessageBoxScreen("Sure?"), null);
+                game.screenManager.AddScreen(onlyA, null);
+                game.screenManager.AddScreen(onlyB, null);
+                game.Run(0.5);
+                FieldInfo aButtonPos = typeof(NewMessageBoxScreen).GetField("aButtonPos", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo bButtonPos = typeof(NewMessageBoxScreen).GetField("bButtonPos", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.Equal(((Vector2)aButtonPos.GetValue(onlyA)).Y, ((Vector2)bButtonPos.GetValue(onlyB)).Y);
+            });
         }
 
         [Fact]

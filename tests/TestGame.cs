@@ -143,6 +143,17 @@ namespace FannyGranny.Tests
             }
         }
 
+        /// <summary>
+        /// Presses the keys together in one frame, then lets the screens settle.
+        /// </summary>
+        public void PressTogether(params Keys[] pressed)
+        {
+            keys.AddRange(pressed);
+            Run(0.05);
+            keys.RemoveAll(pressed.Contains);
+            Run(0.6);
+        }
+
         public void Hold(Keys key, double seconds)
         {
             keys.Add(key);

@@ -41,6 +41,7 @@ namespace BelnoTor
         {
             base.Init(textureImage, position, frameSize, collisionOffset, currentFrame, sheetSize, speed, millisecondsPerFrame, collisionCueName, scoreValue);
             this.MoveController = null;
+            this.stoppedMoving = false;
         }
 
         public AutomatedSprite()

@@ -148,6 +148,7 @@ namespace BelnoTor
             isMoveFinished = false;
 
             alpha = 255;
+            Show();
         }
 
         /// <summary>

@@ -112,9 +112,9 @@ namespace BelnoTor
                     if (isFadingOut == true)
                     {
                         // The fraction falls from 1 to 0 as time runs down, so this Lerp goes from
-                        // 0 to 255 and the sprite brightens in what the flag calls the fade-out
-                        // phase; the other branch dims it.
-                        alpha = (byte)MathHelper.Lerp(255, 0, currentFadeTime / fadeTimeInit);
+                        // 255 to 0 and the sprite dims in the fade-out phase; the other branch
+                        // brightens it.
+                        alpha = (byte)MathHelper.Lerp(0, 255, currentFadeTime / fadeTimeInit);
                         if (currentFadeTime <= 0.0f)
                         {
                             isFadingOut = false;
@@ -123,7 +123,7 @@ namespace BelnoTor
                     }
                     else
                     {
-                        alpha = (byte)MathHelper.Lerp(0, 255, currentFadeTime / fadeTimeInit);
+                        alpha = (byte)MathHelper.Lerp(255, 0, currentFadeTime / fadeTimeInit);
                         if (currentFadeTime <= 0.0f)
                         {
                             isFadingOut = true;

@@ -20,9 +20,10 @@ namespace BezierCurves
 
         private int CurrentSampleIndex
         {
-            // Maps the point index to a curve number: with four points per curve, index 4 going
-            // forward and index 7 going backward both give curve 1.
-            get { return currentPointIndex / NumPointsPerCurve; }
+            // Maps the point index to the curve's place in the order SampleCurves visits them:
+            // with four points per curve and eight waypoints, index 4 going forward and index 3
+            // going backward both give 1.
+            get { return (directionForward ? currentPointIndex : points.Count - 1 - currentPointIndex) / NumPointsPerCurve; }
         }
 
         private bool isSampled
@@ -198,6 +199,7 @@ namespace BezierCurves
             float time = 0, distance = 0, segmentDistance = 0;
             Vector2 prevPos = Vector2.Zero, nextPos = Vector2.Zero;
             ResetPosition();
+            curveLengths.Clear();
 
             if(directionForward)
                 currentPointIndex = 0;
@@ -217,7 +219,7 @@ namespace BezierCurves
                 SetCurrentPoints();
                 segmentDistance = 0;
                 time = (directionForward) ? 0 : 1;
-                prevPos = points[currentPointIndex];
+                prevPos = GetWayPoint(currentPointIndex);
                 for (int curveSampleNum = 0; curveSampleNum < numSamples; curveSampleNum++)
                 {
                     if (directionForward)
@@ -292,7 +294,7 @@ namespace BezierCurves
         
         /// <summary>
         /// Going forward, index 4 with four points per curve needs at least 8 waypoints; going
-        /// backward only the index itself is checked against 0.
+        /// backward, index 5 needs points 2 to 5, so the curve's first point must not be below 0.
         /// </summary>
         private bool ValidateCurrentPoint()
         {
@@ -302,7 +304,7 @@ namespace BezierCurves
             }
             else
             {
-                return currentPointIndex >= 0;
+                return currentPointIndex < points.Count && currentPointIndex - (NumPointsPerCurve - 1) >= 0;
             }
         }
 
@@ -483,7 +485,7 @@ namespace BezierCurves
 
         /// <summary>
         /// Curve 1 with four points per curve gives index 4 going forward, or 7 going backward. The
-        /// curve is loaded at once, so its waypoints must already exist.
+        /// curve is loaded at once when its waypoints exist.
         /// </summary>
         public int CurrentCurveNumber
         {
@@ -494,7 +496,8 @@ namespace BezierCurves
                 else 
                     currentPointIndex = value * NumPointsPerCurve + (NumPointsPerCurve - 1);
                 
-                SetCurrentPoints();             
+                if (ValidateCurrentPoint())
+                    SetCurrentPoints();             
             }
         }
 

@@ -273,9 +273,15 @@ namespace FannyGranny
                             LoadHighScores(saveDevice, theContainerName, MainHighScoresFilename);
             }
 
+            // A save or load that failed has turned saving off, so the default table is built in
+            // memory instead.
+            if (!CanSave)
+            {
+                InitMainHighScores(theContainerName, MainHighScoresFilename, saveDevice);
+            }
+
             // Reading the last slot requires mainGameHighScores to hold numHighscores entries. The
-            // default table does, but a loaded file with fewer entries, or a struct left with null
-            // arrays, would throw here.
+            // default table does, but a loaded file with fewer entries would throw here.
             lowestMainGameHighScore = mainGameHighScores.Score[numHighscores - 1];
         }
 

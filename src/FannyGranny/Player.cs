@@ -284,7 +284,7 @@ namespace FannyGranny
             isJumping = false;
             interpolateStartJumpY = 0;
             interpolateStopJumpY = 0;
-            jumpTime = 0.20f;
+            jumpTime = 0.1f;
             currentJumpAmount = 0;
             interpolateStartJumpZoom = 0;
             interpolateStopJumpZoom = 0;
@@ -356,11 +356,12 @@ namespace FannyGranny
         }
 
         /// <summary>
-        /// One frame's worth of movement at 60 fps.
+        /// The position advances by the whole speed each frame, so one frame moves at most
+        /// MaxSpeed.
         /// </summary>
         public float GetMaximumMovmentPerFrame()
         {
-            return this.MaxSpeed * (0.016666668f);
+            return this.MaxSpeed;
         }
 
         /// <summary>
@@ -735,9 +736,8 @@ namespace FannyGranny
                 return;
             }
 
-            // Left and right are not exclusive, so both can fire in one frame; the second call
-            // returns early because LaneHopLeft has started a hop, and only LaneHopRight is
-            // blocked by jumping.
+            // Left and right can both be down in one frame; left then wins and right is not
+            // read, so only one hop starts.
             if (input.IsPlayerLeft(theGame.PlayerIndex))
             {
                 if (currentLane > (int)eLane.LEFT)
@@ -745,7 +745,7 @@ namespace FannyGranny
                     LaneHopLeft();
                 }
             }
-            if (input.IsPlayerRight(theGame.PlayerIndex))
+            else if (input.IsPlayerRight(theGame.PlayerIndex))
             {
                 if (currentLane < (theRoad.NumLanes - 1))
                 {
@@ -1342,9 +1342,9 @@ namespace FannyGranny
                     if (isFadingOut)
                     {
                         // Fade-out pass: currentFadeTime counts down from fadeTimeInit, so the
-                        // ratio runs 1 to 0 and alpha rises from 0 toward 255 over 0.1 s; the two
+                        // ratio runs 1 to 0 and alpha falls from 255 toward 0 over 0.1 s; the two
                         // halves together make one blink of about 0.2 s.
-                        alpha = (byte)MathHelper.Lerp(255, 0, currentFadeTime / fadeTimeInit);
+                        alpha = (byte)MathHelper.Lerp(0, 255, currentFadeTime / fadeTimeInit);
                         if (currentFadeTime <= 0)
                         {
                             isFadingOut = false;
@@ -1353,10 +1353,10 @@ namespace FannyGranny
                     }
                     else
                     {
-                        // Fade-in pass with the arguments swapped, so alpha falls from 255 toward
-                        // 0 as the ratio runs 1 to 0; the byte cast truncates, e.g. a ratio of 0.5
+                        // Fade-in pass with the arguments swapped, so alpha rises from 0 toward
+                        // 255 as the ratio runs 1 to 0; the byte cast truncates, e.g. a ratio of 0.5
                         // gives 127.
-                        alpha = (byte)MathHelper.Lerp(0, 255, currentFadeTime / fadeTimeInit);
+                        alpha = (byte)MathHelper.Lerp(255, 0, currentFadeTime / fadeTimeInit);
                         if (currentFadeTime <= 0)
                         {
                             isFadingOut = true;

@@ -340,9 +340,9 @@ namespace FannyGranny
             float timeElapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
             bubbleFadeTimeElapsed += timeElapsed;
             // Fade-in ramps alpha from 0 to 255 over bubbleFadeTime; at 0.2s of 0.4s the alpha is
-            // about 127.
-            speechBubbleSprite.SetAlpha((Byte)MathHelper.Lerp(0f, 255f, bubbleFadeTimeElapsed / bubbleFadeTime));
-            fontSprite.SetAlpha((Byte)MathHelper.Lerp(0f, 255f, bubbleFadeTimeElapsed / bubbleFadeTime));
+            // about 127. The last step can pass bubbleFadeTime, so the ratio stops at 1.
+            speechBubbleSprite.SetAlpha((Byte)MathHelper.Lerp(0f, 255f, Math.Min(1f, bubbleFadeTimeElapsed / bubbleFadeTime)));
+            fontSprite.SetAlpha((Byte)MathHelper.Lerp(0f, 255f, Math.Min(1f, bubbleFadeTimeElapsed / bubbleFadeTime)));
             if (bubbleFadeTimeElapsed >= bubbleFadeTime)
             {
                 // Resetting here matters because GoingOff reuses this same timer for the fade-out,

@@ -642,7 +642,7 @@ namespace FannyGranny
                 float wDelta = scale1 - scale2;
                 // The scale is interpolated between the segment's two ends so that an item shrinks
                 // smoothly as it moves through the segment.
-                float wScale = scale2 - ((wy / (float)roadSegmentSize) * wDelta);
+                float wScale = scale1 - ((wy / (float)roadSegmentSize) * wDelta);
 
 
                 // based on above wzz, lerp(interpolate between two 

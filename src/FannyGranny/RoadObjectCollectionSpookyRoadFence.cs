@@ -1,7 +1,7 @@
 /*
  * Runs a fence along the spooky road from the spooky sprite sheet, placed every 20 over 1000
  * segments. Like the lamps, it reports false from IsFixedNumSegmentsAndIntervals.
- * GetRoadObjectInternal fills a pooled RoadObject with a scaleFactor of 8, an offset from OFFSET_X
+ * GetRoadObjectInternal fills a pooled RoadObject with a scaleFactor of 1, an offset from OFFSET_X
  * and forceNoShadow. It sets both invertXPos and flipHorizontal for the right side.
  */
 using Microsoft.Xna.Framework;
@@ -81,9 +81,7 @@ namespace FannyGranny
                    ro.oy = 0;
                    ro.fw = 91;
                    ro.fh = 207;
-                   // A scaleFactor of 8 is far above the 0.8 to 1 set elsewhere in these
-                   // collections.
-                   ro.scaleFactor = 8;
+                   ro.scaleFactor = 1;
                    ro.xOffset = this.CalcXOffset(OFFSET_X, 0, offset);
                    // forceNoShadow is set and no shadow fields are filled in for the fence, unlike
                    // the lamps from the same sheet.

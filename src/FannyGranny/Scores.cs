@@ -49,6 +49,7 @@ namespace FannyGranny
             currentModifier = newModifier;
             positionScore = (int)System.Math.Round(positionScore * modifier, 2);
             nearMissScore = (int)System.Math.Round(nearMissScore * modifier, 2);
+            fancyPassScore = (int)System.Math.Round(fancyPassScore * modifier, 2);
             checkpointScore = (int)System.Math.Round(checkpointScore * modifier, 2);
             cleanStageScore = (int)System.Math.Round(cleanStageScore * modifier, 2);
             smiley = (int)System.Math.Round(smiley * modifier, 2);

@@ -104,9 +104,8 @@ namespace FannyGranny
             // set the render target screen
             theGame.GraphicsDevice.SetRenderTarget(null);
             // apply second pass to final texture
-            effect.CurrentTechnique.Passes[1].Apply();
-            // The value is set after Apply, so it may not reach this draw under immediate sorting.
             effect.Parameters["dessatAmount"].SetValue(dessatAmount);
+            effect.CurrentTechnique.Passes[1].Apply();
             spriteBatch.Draw(renderTarget2, Vector2.Zero, Color.White);
             spriteBatch.End();
         }

@@ -118,6 +118,8 @@ namespace GameStateManagement
 
             gradientTexture = content.Load<Texture2D>("gradient");
             buttonFont = this.ScreenManager.Game.Content.Load<SpriteFont>(@"fonts\plump_white_small");
+            aButton = content.Load<Texture2D>("images/button_a");
+            bButton = content.Load<Texture2D>("images/button_b");
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
@@ -173,9 +175,7 @@ namespace GameStateManagement
                 // Each prompt row is the button texture plus its label, side by side. The row
                 // height is the larger of the two.
                 aButtonSize.X += aButton.Width * buttonScale;
-                // aButton and bButton are never loaded in this class, so these lines need both
-                // textures assigned before any prompt is drawn.
-                aButtonSize.Y = Math.Max(bButton.Height, aButtonSize.Y);
+                aButtonSize.Y = Math.Max(aButton.Height, aButtonSize.Y);
                 max_x = Math.Max(max_x, aButtonSize.X);
                 sum_y += aButtonSize.Y;
             }
@@ -201,10 +201,8 @@ namespace GameStateManagement
             if (bIncludeButtonB)
             {
                 bButtonPos.X = (viewport.Width - bButtonSize.X) / 2;
-                // The B row is placed after the A row (subtracting the 10px label offset), so B
-                // depends on aMessagePos and aButtonSize. When A is left out those keep their
-                // defaults.
-                bButtonPos.Y = aMessagePos.Y + aButtonSize.Y - 10f;
+                // The B row is placed after the A row, whose height stays zero when A is left out.
+                bButtonPos.Y = messageOrigin.Y + textSize.Y + 10f + aButtonSize.Y;
                 bMessagePos.X = bButtonPos.X + bButton.Width * buttonScale;
                 bMessagePos.Y = bButtonPos.Y + 10f;
             }

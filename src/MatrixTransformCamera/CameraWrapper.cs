@@ -257,7 +257,7 @@ namespace MatrixTransformCamera
             // maximum of 0 or 1 gives none. The rotation cast truncates, so 2.9 degrees allows at
             // most 1.
             int shakeX = rnd.Next(MaxShakeX) * factorX;
-            int shakeY = rnd.Next(MaxShakeY) * factorX;
+            int shakeY = rnd.Next(MaxShakeY) * factorY;
             int rotation = rnd.Next((int)MaxShakeRotation) * factorY;
 
             Pos = StoredPosition + new Vector2(shakeX, shakeY);
@@ -309,8 +309,8 @@ namespace MatrixTransformCamera
 
 
         /// <summary>
-        /// Lowest x the camera centre may take at the current zoom. Example: playfield 1600, camera
-        /// 800, zoom 1 gives (1600 - 800) / 2 = 400.
+        /// Lowest x the camera centre may take at the current zoom. Example: playfield 2000, camera
+        /// 800, zoom 1 gives 800 / 2 = 400, half the view, as MaxRight keeps on the other side.
         /// </summary>
         private float MinLeft
         {
@@ -318,7 +318,7 @@ namespace MatrixTransformCamera
             {
                 if (playfieldWidth > cameraWidth)
                 {
-                    return (playfieldWidth - cameraWidth) / 2 / camera2d.Zoom;
+                    return cameraWidth / camera2d.Zoom / 2;
                 }
                 else if (playfieldWidth == cameraWidth)
                 {
@@ -337,7 +337,7 @@ namespace MatrixTransformCamera
             {
                 if (playfieldHeight > cameraHeight)
                 {
-                    return (playfieldHeight - cameraHeight) / 2 / camera2d.Zoom;
+                    return cameraHeight / camera2d.Zoom / 2;
                 }
                 else if (playfieldHeight == cameraHeight)
                 {
@@ -582,7 +582,7 @@ namespace MatrixTransformCamera
 
         /// <summary>
         /// When a full step would pass the limit, zoomToMax snaps straight to the limit so the last
-        /// partial step is not lost.
+        /// partial step is not lost; with CanZoom off nothing changes.
         /// </summary>
         public void ZoomIn()
         {
@@ -592,7 +592,7 @@ namespace MatrixTransformCamera
             }
             else
             {
-                if (zoomToMax)
+                if (zoomToMax && canZoom)
                 {
                     camera2d.Zoom = MaxZoomInternal;
                     AdjustPosAfterZoom();
@@ -611,7 +611,7 @@ namespace MatrixTransformCamera
             }
             else
             {
-                if (zoomToMin)
+                if (zoomToMin && canZoom)
                 {
                     camera2d.Zoom = MinZoomInternal;
                     AdjustPosAfterZoom();
