@@ -201,7 +201,7 @@ namespace MatrixTransformCamera
         /// A shake already running is not restarted or extended; the current position and rotation
         /// are saved so Update can restore them when the shake ends.
         /// </summary>
-        public void Shake(int maxShakeX, int maxShakeY, float maxShakeRoatation, float shakeTime)
+        public void Shake(int maxShakeX, int maxShakeY, float maxShakeRotation, float shakeTime)
         {
             if ( ShakeTime > 0.0f )
             {
@@ -209,7 +209,7 @@ namespace MatrixTransformCamera
             }
             MaxShakeX = maxShakeX;
             MaxShakeY = maxShakeY;
-            MaxShakeRotation = maxShakeRoatation;
+            MaxShakeRotation = maxShakeRotation;
             ShakeTime = shakeTime;
             StoredPosition = Pos;
             StoredRotation = Rotation;
@@ -360,9 +360,7 @@ namespace MatrixTransformCamera
             get
             {
                 float right = playfieldWidth * camera2d.Zoom - cameraWidth / 2;
-                float ret = right / camera2d.Zoom;
-
-                return ret;
+                return right / camera2d.Zoom;
             }
         }
         private float MaxDown
@@ -370,9 +368,7 @@ namespace MatrixTransformCamera
             get
             {
                 float down = playfieldHeight * camera2d.Zoom - cameraHeight / 2;
-                float ret = down / camera2d.Zoom;
-
-                return ret;
+                return down / camera2d.Zoom;
             }
         }
 
@@ -409,38 +405,38 @@ namespace MatrixTransformCamera
 
         public void TranslateLeft()
         {
-            Vector2 tranlate = Vector2.Zero;
+            Vector2 translate = Vector2.Zero;
             if (CanMoveLeft)
             {
-                tranlate.X -= stepTranslate;
-                camera2d.Move(tranlate);
+                translate.X -= stepTranslate;
+                camera2d.Move(translate);
             }
         }
         public void TranslateRight()
         {
-            Vector2 tranlate = Vector2.Zero;
+            Vector2 translate = Vector2.Zero;
             if (CanMoveRight)
             {
-                tranlate.X += stepTranslate;
-                camera2d.Move(tranlate);
+                translate.X += stepTranslate;
+                camera2d.Move(translate);
             }
         }
         public void TranslateUp()
         {
-            Vector2 tranlate = Vector2.Zero;
+            Vector2 translate = Vector2.Zero;
             if (CanMoveUp)
             {
-                tranlate.Y -= stepTranslate;
-                camera2d.Move(tranlate);
+                translate.Y -= stepTranslate;
+                camera2d.Move(translate);
             }
         }
         public void TranslateDown()
         {
-            Vector2 tranlate = Vector2.Zero;
+            Vector2 translate = Vector2.Zero;
             if (CanMoveDown)
             {
-                tranlate.Y += stepTranslate;
-                camera2d.Move(tranlate);
+                translate.Y += stepTranslate;
+                camera2d.Move(translate);
             }
         }
     #endregion Translation
@@ -463,16 +459,14 @@ namespace MatrixTransformCamera
                     {
                         if (playfieldWidth > cameraWidth)
                         {
-                            float ret = (float)cameraWidth / (float)playfieldWidth;
-                            return ret;
+                            return (float)cameraWidth / playfieldWidth;
                         }
                     }
                     else
                     {
                         if (playfieldHeight > cameraHeight)
                         {
-                            float ret = (float)cameraHeight / (float)playfieldHeight;
-                            return ret;
+                            return (float)cameraHeight / playfieldHeight;
                         }
                     }
                 }
