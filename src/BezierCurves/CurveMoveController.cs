@@ -319,7 +319,7 @@ namespace BezierCurves
             //Calculate the number of steps needed to reach the end of the current curve
             //Then divide that into 1 to get the increment amount needed to take
             //Do this for time taken (dt)
-            stepCount = (currentDistance / ((System.Math.Abs(Speed)) * elapsedTime));
+            stepCount = currentDistance / (Math.Abs(Speed) * elapsedTime);
             stepSize = 1f / stepCount;            
         }
 
@@ -398,14 +398,12 @@ namespace BezierCurves
         /// </summary>
         private float GetRotationInRadians(Vector2 prevPos, Vector2 nextPos)
         {
-            float angle;
             Vector2 prevVec = prevPos;
             if (!isPrevPosSet)
                 prevVec = GetNextCurvePosition(time, currentPoints);
 
             Vector2 v = nextPos - prevVec;
-            angle = (float)System.Math.Atan2(v.X, -v.Y);
-            return angle;
+            return (float)Math.Atan2(v.X, -v.Y);
         }
 
         /// <summary>
@@ -507,8 +505,6 @@ namespace BezierCurves
         /// </summary>
         public bool GetNextPositionRotationForTime(float t, int curveNumber, ref Vector2 outPos, ref float angle)
         {
-            float newTime = t;
-
             if (finished)
             {
                 return false;
@@ -530,7 +526,7 @@ namespace BezierCurves
 
             if (!finished)
             {
-                nextPos = GetNextCurvePosition(newTime, currentPoints);
+                nextPos = GetNextCurvePosition(t, currentPoints);
             }
 
             outPos = nextPos;
@@ -614,7 +610,7 @@ namespace BezierCurves
             isPrevPosSet = true;
             prevPos = nextPos;
 
-            time += (directionForward) ? increment : -1*increment;
+            time += directionForward ? increment : -increment;
 
             return true;
         }

@@ -34,7 +34,7 @@ namespace BezierCurves
 
 		private Vector2 LinearBezierCurve(Vector2 pos1, Vector2 pos2, float t)
 		{
-			return pos1 = pos1 + (pos2 - pos1) * t;
+			return pos1 + (pos2 - pos1) * t;
 		}
 	}
 }
