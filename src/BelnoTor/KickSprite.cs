@@ -104,7 +104,7 @@ namespace BelnoTor
         public KickSprite(Texture2D textureImage, Vector2 position,
             Point frameSize, int collisionOffset, Point currentFrame, Point sheetSize,
             Vector2 speed, string collisionCueName, int scoreValue) :
-            base(textureImage, position, frameSize, collisionOffset, currentFrame,                             sheetSize, speed, 16, collisionCueName, scoreValue)
+            base(textureImage, position, frameSize, collisionOffset, currentFrame,                             sheetSize, speed, defaultMillisecondsPerFrame, collisionCueName, scoreValue)
         {
             startPos = position;
 
@@ -345,12 +345,11 @@ namespace BelnoTor
                 // The clamp stops alpha going negative when fadeIncrement does not divide 255. For
                 // example, with 10: 255 - 250 = 5, and the next step gives -5, clamped to 0, so
                 // the alpha == 0 test is reached.
-                alpha = (int)MathHelper.Clamp(alpha, 0, 255);
+                alpha = MathHelper.Clamp(alpha, 0, 255);
 
                 // The original colour, alpha included, is scaled by alpha/255. For example, alpha
                 // 128 gives about half strength.
-                Color newColour = colourOrig * (alpha / 255.0f);
-                ColourAlphaOnly = newColour;
+                ColourAlphaOnly = colourOrig * (alpha / 255.0f);
 
                 if (alpha == 0)
                 {

@@ -15,8 +15,8 @@ namespace BelnoTor
         private const float invincibleTimeInit = 2.5f;
         private const float fadeTimeInit = 0.2f;
 
-        private float currentInvincibleTime = 2.50f;
-        private float currentFadeTime = 0.20f;
+        private float currentInvincibleTime = invincibleTimeInit;
+        private float currentFadeTime = fadeTimeInit;
         private byte alpha = 255;
         private bool isInvincible;
         private bool isFadingOut;

@@ -478,7 +478,7 @@ namespace BelnoTor
         {
             // Tests RGB only, not alpha: Hide keeps RGB, so a hidden non-black sprite still
             // reports visible, and a black sprite never does.
-            return (int)colour.R + (int)colour.G + (int)colour.B > 0;
+            return colour.R + colour.G + colour.B > 0;
         }
 
         /// <summary>
@@ -703,7 +703,7 @@ namespace BelnoTor
         public Sprite(Texture2D textureImage, Vector2 position, Point frameSize,
            int collisionOffset, Point currentFrame, Point sheetSize, Vector2 speed,
            string collisionCueName, int scoreValue)
-            : this(textureImage, position, frameSize, collisionOffset, currentFrame, sheetSize, speed, 16, collisionCueName, scoreValue)
+            : this(textureImage, position, frameSize, collisionOffset, currentFrame, sheetSize, speed, defaultMillisecondsPerFrame, collisionCueName, scoreValue)
         {
         }
 
@@ -868,7 +868,7 @@ namespace BelnoTor
         {
             Vector2 rpos = new Vector2((int)position.X, (int)position.Y);
             int drawHeight;
-            float spriteHeight = (float)frameSize.Y*scale;
+            float spriteHeight = frameSize.Y * scale;
             // segY is the ground line, so the sprite's top starts one full scaled height above it.
             float yPosition = segY - spriteHeight; // start drawing from the defined Y pos
 
@@ -880,8 +880,7 @@ namespace BelnoTor
                 yPosition = segY - spriteHeight;
                 yPosition += yAdjustment * scale;
                 float yOffset = maxY - yPosition;
-                float girth = (float)spriteHeight;
-                drawHeight = yOffset < girth ? (int)yOffset :(int)girth; // default to drawing the whole image
+                drawHeight = yOffset < spriteHeight ? (int)yOffset : (int)spriteHeight; // default to drawing the whole image
             }
             else
             {
@@ -928,8 +927,8 @@ namespace BelnoTor
 
                             rectDest.X = (int)(rpos.X + (shadowOffsetX * scale));
                             rectDest.Y = (int)(yPosition + drawHeight + (shadowOffsetY * scale));
-                            rectDest.Width = (int)((float)frameSize.X * scale * shadowZoomX);
-                            rectDest.Height = (int)((float)frameSize.Y * scale * shadowZoomY);
+                            rectDest.Width = (int)(frameSize.X * scale * shadowZoomX);
+                            rectDest.Height = (int)(frameSize.Y * scale * shadowZoomY);
                         }
                         // The flipped copy placed just below the sprite's bottom edge, tinted with
                         // shadowColour (black at a quarter of full strength), gives the ground
@@ -951,7 +950,7 @@ namespace BelnoTor
                     rectSource.Width = frameSize.X;
                     // This converts the screen-space drawHeight back to source pixels. For
                     // example, 40 of 100 scaled pixels on a 50-pixel frame gives 20 source rows.
-                    rectSource.Height = (int)(((float)(drawHeight / spriteHeight) * (float)frameSize.Y));
+                    rectSource.Height = (int)(drawHeight / spriteHeight * frameSize.Y);
                 }
                 else
                 {
@@ -963,8 +962,8 @@ namespace BelnoTor
 
                 rectDest.X = (int)(rpos.X);
                 rectDest.Y = (int)yPosition;
-                rectDest.Width = (int)((float)frameSize.X * scale);
-                rectDest.Height = (int)drawHeight;
+                rectDest.Width = (int)(frameSize.X * scale);
+                rectDest.Height = drawHeight;
 
                 spriteBatch.Draw(textureImage, rectDest, rectSource, colour,
                     rotation, Vector2.Zero, spriteEffects, layerDepth);

@@ -145,12 +145,12 @@ namespace BelnoTor
         /// against 302 by 34.
         /// </summary>
         public const int ox_boostBar = 0;
-        public const int oy_BoostBar = 0;
+        public const int oy_boostBar = 0;
         public const int fw_boostBar = 302;
         public const int fh_boostBar = 34;
 
         public const int ox_boostBarFrame = 0;
-        public const int oy_BoostBarFrame = 0;
+        public const int oy_boostBarFrame = 0;
         public const int fw_boostBarFrame = 306;
         public const int fh_boostBarFrame = 38;
 
