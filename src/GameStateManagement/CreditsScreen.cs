@@ -20,10 +20,10 @@ namespace GameStateManagement
             this.options = options;
 
             camera = new MatrixTransformCamera.CameraWrapper();
-            camera.CameraWidth = 1280;
-            camera.CameraHeight = 720;
-            camera.PlayfieldWidth = 1280;
-            camera.PlayfieldHeight = 720;
+            camera.CameraWidth = FannyGranny.Game1.viewportWidth;
+            camera.CameraHeight = FannyGranny.Game1.viewportHeight;
+            camera.PlayfieldWidth = FannyGranny.Game1.viewportWidth;
+            camera.PlayfieldHeight = FannyGranny.Game1.viewportHeight;
             camera.Reset();
             camera.Zoom = options.HudScale;
             this.CameraMatrix = camera.GetMatrix(graphicsDevice);

@@ -32,10 +32,10 @@ namespace GameStateManagement
             camera = new CameraWrapper();
             // The menu is laid out for a fixed 1280 by 720 playfield and then zoomed by the HUD
             // scale.
-            camera.CameraWidth = 1280;
-            camera.CameraHeight = 720;
-            camera.PlayfieldWidth = 1280;
-            camera.PlayfieldHeight = 720;
+            camera.CameraWidth = FannyGranny.Game1.viewportWidth;
+            camera.CameraHeight = FannyGranny.Game1.viewportHeight;
+            camera.PlayfieldWidth = FannyGranny.Game1.viewportWidth;
+            camera.PlayfieldHeight = FannyGranny.Game1.viewportHeight;
             camera.Reset();
             camera.Zoom = options.HudScale;
 

@@ -70,10 +70,10 @@ namespace GameStateManagement
 			camera = new MatrixTransformCamera.CameraWrapper();
 			// Draws in a fixed 1280x720 space zoomed by HudScale; in the code shown, only this
 			// constructor sets CameraMatrix.
-			camera.CameraWidth = 1280;
-			camera.CameraHeight = 720;
-			camera.PlayfieldWidth = 1280;
-			camera.PlayfieldHeight = 720;
+			camera.CameraWidth = Game1.viewportWidth;
+			camera.CameraHeight = Game1.viewportHeight;
+			camera.PlayfieldWidth = Game1.viewportWidth;
+			camera.PlayfieldHeight = Game1.viewportHeight;
 			camera.Reset();
             camera.Zoom = options.HudScale;
             CameraMatrix = camera.GetMatrix(graphicsDevice);
@@ -131,14 +131,13 @@ namespace GameStateManagement
             Vector2 viewportSize = new Vector2(viewport.Width,viewport.Height);
             // Ten rows plus the heading row, each one row height plus 5 of padding; e.g. a row
             // height of 20 gives 25 * 11 = 275.
-            float totalTableHeight = ((float)heightColHeadingFont + paddingHighScores) * ((float)numHighScores + 1f) ;
+            float totalTableHeight = (heightColHeadingFont + paddingHighScores) * (numHighScores + 1f);
 
             // Centres the table vertically in the device viewport; e.g. 720 high and 275 tall
             // gives a start Y of 222.5.
             posStartHighScores = new Vector2(colHeadingXOffset, (viewportSize.Y - totalTableHeight)/2f);
 
-            float x;
-            x = posStartHighScores.X;
+            float x = posStartHighScores.X;
             playerPosX = x;
 
             // Fixed "W" widths set the columns, so the layout never depends on the actual names or
@@ -162,9 +161,9 @@ namespace GameStateManagement
             // Draw reads indices 0..9 of this table's PlayerName, Level, Score and Difficulty
             // arrays, so each needs at least ten entries.
             currentHighScores = ((FannyGranny.Game1)ScreenManager.Game).HighScores.mainGameHighScores;
-            fontColHeading = ((Microsoft.Xna.Framework.GameComponent)ScreenManager).Game.Content.Load<SpriteFont>("fonts/plump_white_small");
-            fontHighScores = ((Microsoft.Xna.Framework.GameComponent)ScreenManager).Game.Content.Load<SpriteFont>("fonts/plump_white_small");
-            fontLevel = ((Microsoft.Xna.Framework.GameComponent)ScreenManager).Game.Content.Load<SpriteFont>("fonts\\Pericles12");
+            fontColHeading = ScreenManager.Game.Content.Load<SpriteFont>("fonts/plump_white_small");
+            fontHighScores = ScreenManager.Game.Content.Load<SpriteFont>("fonts/plump_white_small");
+            fontLevel = ScreenManager.Game.Content.Load<SpriteFont>("fonts\\Pericles12");
 
             // Must come after the font loads, because it measures fontHighScores.
             CalculateHighScoresStartPositions();
@@ -259,19 +258,19 @@ namespace GameStateManagement
             CalculateHighScoresStartPositions();
 
             // shuffle position of the text based on current Transition position
-            float negTransitionPositionPow2 = (float)Math.Pow(TransitionPosition, 2);
+            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
 
             if (ScreenState == ScreenState.TransitionOn)
             {
-                playerPosX -= (negTransitionPositionPow2) * 256;
-                levelPosX -= (negTransitionPositionPow2) * 256;
-                scorePosX -= (negTransitionPositionPow2) * 256;
+                playerPosX -= transitionOffset * 256;
+                levelPosX -= transitionOffset * 256;
+                scorePosX -= transitionOffset * 256;
             }
             else
             {
-                playerPosX += negTransitionPositionPow2 * 512;
-                levelPosX += negTransitionPositionPow2 * 512;
-                scorePosX += negTransitionPositionPow2 * 512;
+                playerPosX += transitionOffset * 512;
+                levelPosX += transitionOffset * 512;
+                scorePosX += transitionOffset * 512;
             }
 
             // Base update runs after the column shift, so the positions are already set before the

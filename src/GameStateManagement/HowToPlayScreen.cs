@@ -43,10 +43,10 @@ namespace GameStateManagement
 			this.graphicsDevice = graphicsDevice;
 
 			camera = new CameraWrapper();
-			camera.CameraWidth = 1280;
-			camera.CameraHeight = 720;
-			camera.PlayfieldWidth = 1280;
-			camera.PlayfieldHeight = 720;
+			camera.CameraWidth = Game1.viewportWidth;
+			camera.CameraHeight = Game1.viewportHeight;
+			camera.PlayfieldWidth = Game1.viewportWidth;
+			camera.PlayfieldHeight = Game1.viewportHeight;
 			camera.Reset();
 
 			camera.Zoom = options.HudScale;
@@ -69,11 +69,11 @@ namespace GameStateManagement
 		{
 			//width of the viewport/rendering area
 			Viewport viewport = this.ScreenManager.GraphicsDevice.Viewport;
-			Vector2 viewPort = new Vector2(viewport.Width, viewport.Height);
+			Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
 			// Centres the image using its scaled width against the actual viewport width, with the
 			// top edge at 0.
-			position = new Vector2(0 + (viewPort.X - (logo.Width * scale)) / 2, 0);
+			position = new Vector2((viewportSize.X - (logo.Width * scale)) / 2, 0);
 		}
 		#endregion
 

@@ -121,11 +121,11 @@ namespace GameStateManagement
             Vector2 viewportSize = new Vector2(view.Width, view.Height);
             // Top-left corner that centres the scaled logo; with a 1280 by 720 viewport and a 400
             // by 200 logo this gives (440, 260).
-            Vector2 textSize = new Vector2(0 + (viewportSize.X - logo.Width * scale) / 2.0f, 0 + (viewportSize.Y - logo.Height * scale) / 2.0f);
+            Vector2 logoPosition = new Vector2((viewportSize.X - logo.Width * scale) / 2.0f, (viewportSize.Y - logo.Height * scale) / 2.0f);
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(logo, textSize, Color.White);
+            spriteBatch.Draw(logo, logoPosition, Color.White);
 
             spriteBatch.End();
 

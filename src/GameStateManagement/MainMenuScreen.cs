@@ -51,10 +51,10 @@ namespace GameStateManagement
       // Setup the camera to deal with our exact TV size
 
       // HD TV
-      camera.CameraWidth = 1280;
-      camera.CameraHeight = 720;
-      camera.PlayfieldWidth = 1280;
-      camera.PlayfieldHeight = 720;
+      camera.CameraWidth = Game1.viewportWidth;
+      camera.CameraHeight = Game1.viewportHeight;
+      camera.PlayfieldWidth = Game1.viewportWidth;
+      camera.PlayfieldHeight = Game1.viewportHeight;
 
       // Reset and zoom for effect
       camera.Reset();
@@ -143,9 +143,9 @@ namespace GameStateManagement
     /// <param name="screenManager"></param>
     public void ShowOptionTrialMessage(ScreenManager screenManager)
     {
-      GameScreen loadingScreen = new NewMessageBoxScreen("This feature is not available in trial mode.\n\nPlease purchase the full game for a measly 80MSP.", 5);
+      GameScreen trialMessageBox = new NewMessageBoxScreen("This feature is not available in trial mode.\n\nPlease purchase the full game for a measly 80MSP.", 5);
 
-      screenManager.AddScreen(loadingScreen, null);
+      screenManager.AddScreen(trialMessageBox, null);
     }
 
     #endregion

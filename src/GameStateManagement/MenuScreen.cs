@@ -329,7 +329,7 @@ namespace GameStateManagement
 
       // Draw the menu title
       Viewport viewport = graphics.Viewport;
-      Vector2 titlePosition = new Vector2((float)(viewport.Width / 2), startTitleY);
+      Vector2 titlePosition = new Vector2(viewport.Width / 2, startTitleY);
       // Setting the origin to half the measured text size centres the string on titlePosition.
       Vector2 titleOrigin = titleFont.MeasureString(menuTitle) / 2;
       Color titleColor = Color.Yellow * TransitionAlpha;
@@ -349,7 +349,7 @@ namespace GameStateManagement
       // The subtitle sits one scaled title line below the title, using menuTitle's height times
       // 0.65. It starts from the title's already shifted Y and is shifted again below, so it moves
       // twice as far: at an offset of 0.25 the title rises 25 pixels and the subtitle 50.
-      Vector2 subTitlePosition = new Vector2((float)(ScreenManager.GraphicsDevice.Viewport.Width / 2), titlePosition.Y+(titleScale*subTitleSize.Y));
+      Vector2 subTitlePosition = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2, titlePosition.Y+(titleScale*subTitleSize.Y));
 
       Vector2 subTitleOrigin = subTitleFont.MeasureString(subMenuTitle) / 2;
 

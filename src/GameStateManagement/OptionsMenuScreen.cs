@@ -42,10 +42,10 @@ namespace GameStateManagement
             this.options = options;
 
             // Camera and playfield are both 1280x720, so zoom is the only transform applied.
-            camera.CameraWidth = 1280;
-            camera.CameraHeight = 720;
-            camera.PlayfieldWidth = 1280;
-            camera.PlayfieldHeight = 720;
+            camera.CameraWidth = FannyGranny.Game1.viewportWidth;
+            camera.CameraHeight = FannyGranny.Game1.viewportHeight;
+            camera.PlayfieldWidth = FannyGranny.Game1.viewportWidth;
+            camera.PlayfieldHeight = FannyGranny.Game1.viewportHeight;
             camera.Reset();
             camera.Zoom = options.HudScale;
 
@@ -206,9 +206,8 @@ namespace GameStateManagement
             if (bDrawScreenRect)
             {
                 SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-                Matrix? cameraMatrix = CameraMatrix;
                 // With no camera matrix the outline is drawn in plain screen space.
-                if (!cameraMatrix.HasValue)
+                if (!CameraMatrix.HasValue)
                 {
                     spriteBatch.Begin();
                 }

@@ -16,10 +16,10 @@ namespace GameStateManagement
             // The camera and playfield are both 1280x720, so the only transform left after Reset
             // is the HUD zoom.
             camera = new MatrixTransformCamera.CameraWrapper();
-            camera.CameraWidth = 1280;
-            camera.CameraHeight = 720;
-            camera.PlayfieldWidth = 1280;
-            camera.PlayfieldHeight = 720;
+            camera.CameraWidth = FannyGranny.Game1.viewportWidth;
+            camera.CameraHeight = FannyGranny.Game1.viewportHeight;
+            camera.PlayfieldWidth = FannyGranny.Game1.viewportWidth;
+            camera.PlayfieldHeight = FannyGranny.Game1.viewportHeight;
             camera.Reset();
             // Zoom is set after Reset so that Reset cannot overwrite it; the matrix is taken once
             // here and does not follow later changes to HudScale.

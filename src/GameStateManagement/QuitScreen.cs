@@ -17,7 +17,7 @@ namespace GameStateManagement
     {
         #region Initialization
         MatrixTransformCamera.CameraWrapper camera;
-        MenuEntry exitMenuEntry;
+        MenuEntry cancelMenuEntry;
         MenuEntry quitMenuEntry;
 
         /// <summary>
@@ -27,10 +27,10 @@ namespace GameStateManagement
             : base("Really Quit?", "")
         {
             camera = new MatrixTransformCamera.CameraWrapper();
-            camera.CameraWidth = (int)1280;
-            camera.CameraHeight = (int)720;
-            camera.PlayfieldWidth = (int)1280;
-            camera.PlayfieldHeight = (int)720;
+            camera.CameraWidth = FannyGranny.Game1.viewportWidth;
+            camera.CameraHeight = FannyGranny.Game1.viewportHeight;
+            camera.PlayfieldWidth = FannyGranny.Game1.viewportWidth;
+            camera.PlayfieldHeight = FannyGranny.Game1.viewportHeight;
             camera.Reset();
             // HudScale is read only here, so a later change affects only a newly built screen.
             camera.Zoom = options.HudScale;
@@ -40,18 +40,18 @@ namespace GameStateManagement
 
 
 
-            quitMenuEntry = new MenuEntry("Cancel");
-            exitMenuEntry = new MenuEntry("Quit");
+            cancelMenuEntry = new MenuEntry("Cancel");
+            quitMenuEntry = new MenuEntry("Quit");
 
 
-            // quitMenuEntry holds Cancel and is added first, so Cancel is listed above Quit.
+            // Cancel is added first, so it is listed above Quit.
+            MenuEntries.Add(cancelMenuEntry);
             MenuEntries.Add(quitMenuEntry);
-            MenuEntries.Add(exitMenuEntry);
 
 
             // Hook up menu event handlers.
-            quitMenuEntry.Selected += CancelMenuEntrySelected;
-            exitMenuEntry.Selected += ExitMenuEntrySelected;
+            cancelMenuEntry.Selected += CancelMenuEntrySelected;
+            quitMenuEntry.Selected += QuitMenuEntrySelected;
 
         }
 
@@ -70,7 +70,7 @@ namespace GameStateManagement
         /// The music is stopped before loading begins; the cast expects the running game to be
         /// FannyGranny.Game1.
         /// </summary>
-        void ExitMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        void QuitMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             (ScreenManager.Game as FannyGranny.Game1).SoundManager.StopGameplayMusicAsAuthored();
             LoadingScreen.Load(ScreenManager, false, null,

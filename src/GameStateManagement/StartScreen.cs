@@ -9,7 +9,7 @@ using MatrixTransformCamera;
 namespace GameStateManagement
 {
     /// <summary>
-    /// The main menu screen is the first thing displayed when the game starts up.
+    /// The title screen shown after the logo; pressing Start opens the main menu.
     /// </summary>
     class StartScreen : MenuScreen
     {
@@ -24,10 +24,10 @@ namespace GameStateManagement
             : base("Fanny Granny's", "Great Escape")
         {
 
-            camera.CameraWidth = 1280;
-            camera.CameraHeight = 720;
-            camera.PlayfieldWidth = 1280;
-            camera.PlayfieldHeight = 720;
+            camera.CameraWidth = FannyGranny.Game1.viewportWidth;
+            camera.CameraHeight = FannyGranny.Game1.viewportHeight;
+            camera.PlayfieldWidth = FannyGranny.Game1.viewportWidth;
+            camera.PlayfieldHeight = FannyGranny.Game1.viewportHeight;
             camera.Reset();
             camera.Zoom = options.HudScale;
 
