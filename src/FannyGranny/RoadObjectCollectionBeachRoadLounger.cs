@@ -34,15 +34,13 @@ namespace FannyGranny
 
         public override int GetInterval()
         {
-            int MAX = 4;
-            return MAX;
+            return 4;
         }
 
         public override int GetNumberOfSegments()
         {
             Game1.rnd.Next(5);
-            int num = 1200;
-            return num;
+            return 1200;
         }
 
         /// <summary>

@@ -40,17 +40,13 @@ namespace FannyGranny
 
         public override int GetInterval()
         {
-            int i = 4;
-
-            return i;
+            return 4;
         }
 
         public override int GetNumberOfSegments()
         {
             Game1.rnd.Next(5);
-            int r = 1200;
-
-            return r;
+            return 1200;
         }
 
         protected override RoadObject GetRoadObjectInternal(int type, Position ePosition, float offset)

@@ -48,16 +48,12 @@ namespace FannyGranny
 
         public override int GetInterval()
         {
-            int i = 40;
-
-            return i;
+            return 40;
         }
 
         public override int GetNumberOfSegments()
         {
-            int r = 1200;
-
-            return r;
+            return 1200;
         }
 
         protected override RoadObject GetRoadObjectInternal(int type, Position ePosition, float offset)

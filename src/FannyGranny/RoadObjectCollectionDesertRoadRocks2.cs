@@ -79,9 +79,7 @@ namespace FannyGranny
         public override int GetInterval()
         {
             // Always 5, far shorter than the cactus collection's random 30 to 60.
-            int thisInterval = 5;
-
-            return (thisInterval); 
+            return 5;
         }
 
         // GetNumberOfSegments - return the number of segments over which objects are placed

@@ -58,14 +58,12 @@ namespace FannyGranny
         {
             // An object is placed every 4 segments, half the interval of the flower collection
             // (8).
-            int theInterval = 4;
-            return theInterval;
+            return 4;
         }
 
         public override int GetNumberOfSegments()
         {
-            int theNumSegments = 600;
-            return theNumSegments;
+            return 600;
         }
 
         /// <summary>

@@ -108,14 +108,12 @@ namespace FannyGranny
 
         public override int GetInterval()
         {
-            int theInterval = 8;
-            return theInterval;
+            return 8;
         }
 
         public override int GetNumberOfSegments()
         {
-            int theNumSegments = 600;
-            return theNumSegments;
+            return 600;
         }
 
         /// <summary>

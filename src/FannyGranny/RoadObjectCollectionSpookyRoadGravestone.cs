@@ -83,16 +83,12 @@ namespace FannyGranny
         {
             // The interval is a constant 10, the shortest of the spooky collections (houses use 20
             // and trees 80).
-            int interval = 10;
-
-            return interval;
+            return 10;
         }
 
         public override int GetNumberOfSegments()
         {
-            int numSegments = 1000;
-
-            return numSegments;
+            return 1000;
         }
 
 

@@ -79,16 +79,12 @@ namespace FannyGranny
         public override int GetInterval()
         {
             // A constant 20 is returned on every call, closer than the trees' 80.
-            int interval = 20;
-
-            return interval;
+            return 20;
         }
 
         public override int GetNumberOfSegments()
         {
-            int numSegments = 1000;
-
-            return numSegments;
+            return 1000;
         }
 
 

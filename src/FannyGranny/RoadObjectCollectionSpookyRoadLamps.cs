@@ -59,16 +59,12 @@ namespace FannyGranny
 
         public override int GetInterval()
         {
-            int i = 40;
-
-            return i;
+            return 40;
         }
 
         public override int GetNumberOfSegments()
         { 
-            int r = 1000;
-
-            return r;
+            return 1000;
         }
 
         protected override RoadObject GetRoadObjectInternal(int type, Position ePosition, float offset)

@@ -62,14 +62,12 @@ namespace FannyGranny
         /// </summary>
         public override int GetInterval()
         {
-            int d = 8;
-            return d;
+            return 8;
         }
 
         public override int GetNumberOfSegments()
         {
-            int d = 1000;
-            return d;
+            return 1000;
         }
 
         protected override RoadObject GetRoadObjectInternal(int type, Position ePosition, float offset)

@@ -78,17 +78,13 @@ namespace FannyGranny
         public override int GetInterval()
         {
             // This interval and the 1000 segments below are constants, with no random pick.
-            int interval = 30;
-
-            return (interval); 
+            return 30;
         }
 
         // GetNumberOfSegments - return the number of segments over which objects are placed
         public override int GetNumberOfSegments()
         {                   
-            int numSegments = 1000;
-
-            return (numSegments); 
+            return 1000;
         }
 
         // GetRoadObjectInternal - create an instance of road object and return it

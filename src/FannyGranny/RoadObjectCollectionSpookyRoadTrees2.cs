@@ -79,16 +79,12 @@ namespace FannyGranny
         public override int GetInterval()
         {
             // The same 80 is returned on every call, so tree spacing does not vary between runs.
-            int interval = 80;
-
-            return interval;
+            return 80;
         }
 
         public override int GetNumberOfSegments()
         {
-            int numSegments = 1000;
-
-            return numSegments;
+            return 1000;
         }
 
 
