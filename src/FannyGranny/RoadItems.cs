@@ -1126,7 +1126,7 @@ namespace FannyGranny
             for (int i = 0; i < BOOST_PICKUPS_NUM; i++)
             {
                 int segment = CalcSegmentNum(end);
-                RoadItemInfo ti = CreateBoostPickupInfo(itemtype); ;
+                RoadItemInfo ti = CreateBoostPickupInfo(itemtype);
 
                 ti.lane = lane;
                 ti.xPosDelta = xPosDelta;
@@ -1168,7 +1168,7 @@ namespace FannyGranny
             for (int i = 0; i < BOOST_PICKUPS_NUM; i++)
             {
                 int segment = CalcSegmentNum(end);
-                RoadItemInfo ti = CreateScorePickupInfo(itemtype); ;
+                RoadItemInfo ti = CreateScorePickupInfo(itemtype);
 
                 ti.lane = lane;
                 ti.xPosDelta = xPosDelta;

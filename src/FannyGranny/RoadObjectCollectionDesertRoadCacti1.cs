@@ -60,7 +60,7 @@ namespace FannyGranny
             int interval = 10;
             // Each call draws a fresh value: 0 gives 30, 1 gives 40, 2 gives 45, 3 gives 55 and 4
             // gives 60. The starting 10 stays only if the result falls outside 0 to 4.
-            int random = (Game1.rnd.Next(5));
+            int random = Game1.rnd.Next(5);
             switch (random)
             {
                 case 0:
@@ -88,7 +88,7 @@ namespace FannyGranny
         {
             // Run lengths range from 400 to 2000, against 600 to 2500 for the rocks. The default
             // of 100 again applies only outside 0 to 4.
-            int random = (Game1.rnd.Next(5));
+            int random = Game1.rnd.Next(5);
             int numSegments = 100;
             switch (random)
             {
@@ -115,39 +115,39 @@ namespace FannyGranny
         // GetRoadObjectInternal - create an instance of road object and return it
         protected override RoadObject GetRoadObjectInternal(int type, RoadObjectCollection.Position ePosition, float offset)
         {
-            RoadObject sprite = AllocateRoadObject();
+            RoadObject roadObject = AllocateRoadObject();
 
             // this collection
-            sprite.collection = this;
-            sprite.typeInt = type;
+            roadObject.collection = this;
+            roadObject.typeInt = type;
 
             // Type 0 maps to cactus4 and type 1 to cactus2, not in numeric order. Neither case
             // sets scaleFactor or yOffset, unlike the rock collection.
             switch (type)
             {
                 case 0:
-                    sprite.ox = SpriteDimensions.ox_cactus4;
-                    sprite.oy = SpriteDimensions.oy_cactus4;
-                    sprite.fw = SpriteDimensions.fw_cactus4;
-                    sprite.fh = SpriteDimensions.fh_cactus4;
+                    roadObject.ox = SpriteDimensions.ox_cactus4;
+                    roadObject.oy = SpriteDimensions.oy_cactus4;
+                    roadObject.fw = SpriteDimensions.fw_cactus4;
+                    roadObject.fh = SpriteDimensions.fh_cactus4;
                     // 0.1 and 8.0 are written inline rather than as named constants. Both types
                     // pass the same values to CalcXOffset.
-                    sprite.xOffset = sprite.xOffset = CalcXOffset(0.1f, 8.0f, offset);
+                    roadObject.xOffset = roadObject.xOffset = CalcXOffset(0.1f, 8.0f, offset);
                     break;
                 case 1:
-                    sprite.ox = SpriteDimensions.ox_cactus2;
-                    sprite.oy = SpriteDimensions.oy_cactus2;
-                    sprite.fw = SpriteDimensions.fw_cactus2;
-                    sprite.fh = SpriteDimensions.fh_cactus2;
-                    sprite.xOffset = sprite.xOffset = CalcXOffset(0.1f, 8.0f, offset);
+                    roadObject.ox = SpriteDimensions.ox_cactus2;
+                    roadObject.oy = SpriteDimensions.oy_cactus2;
+                    roadObject.fw = SpriteDimensions.fw_cactus2;
+                    roadObject.fh = SpriteDimensions.fh_cactus2;
+                    roadObject.xOffset = roadObject.xOffset = CalcXOffset(0.1f, 8.0f, offset);
                     break;
             }
 
             // if on right of road, invert x position
             if (ePosition == RoadObjectCollection.Position.rightOfRoad)
-                sprite.invertXPos = true;
+                roadObject.invertXPos = true;
 
-            return (sprite);
+            return roadObject;
         }
 	}
 }

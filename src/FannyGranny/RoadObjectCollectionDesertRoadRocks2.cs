@@ -87,7 +87,7 @@ namespace FannyGranny
         {
             // Next(5) picks one of five run lengths: 0 gives 600, 1 gives 800, and so on up to 4,
             // which gives 2500. The starting 100 survives only if the result falls outside 0 to 4.
-            int random = (Game1.rnd.Next(5));
+            int random = Game1.rnd.Next(5);
             int numSegments = 100;
             switch (random)
             {
@@ -116,11 +116,11 @@ namespace FannyGranny
         {
             // Of the fields set here, invertXPos is only ever set to true. A left-side object
             // keeps whatever value it had when allocated.
-            RoadObject sprite = AllocateRoadObject();
+            RoadObject roadObject = AllocateRoadObject();
 
             // this collection
-            sprite.collection = this;
-            sprite.typeInt = type;
+            roadObject.collection = this;
+            roadObject.typeInt = type;
 
             // Each case copies one frame's ox, oy, fw and fh and applies the same scale and
             // offsets. Types 0 to 3 differ only in frame, from rocks2 through rocks5. A type
@@ -128,50 +128,50 @@ namespace FannyGranny
             switch (type)
             {
                 case 0:
-                    sprite.ox = SpriteDimensions.ox_rocks2;
-                    sprite.oy = SpriteDimensions.oy_rocks2;
-                    sprite.fw = SpriteDimensions.fw_rocks2;
-                    sprite.fh = SpriteDimensions.fh_rocks2;
+                    roadObject.ox = SpriteDimensions.ox_rocks2;
+                    roadObject.oy = SpriteDimensions.oy_rocks2;
+                    roadObject.fw = SpriteDimensions.fw_rocks2;
+                    roadObject.fh = SpriteDimensions.fh_rocks2;
                     // CalcXOffset receives the fixed and random X constants plus the caller's
                     // offset. All four cases pass identical arguments.
-                    sprite.xOffset = sprite.xOffset = CalcXOffset(OFFSET_ROCKS_X, RND_OFFSET_ROCKS, offset);
-                    sprite.scaleFactor = ROCKS_SCALE;
-                    sprite.yOffset = OFFSET_ROCKS_Y;
+                    roadObject.xOffset = roadObject.xOffset = CalcXOffset(OFFSET_ROCKS_X, RND_OFFSET_ROCKS, offset);
+                    roadObject.scaleFactor = ROCKS_SCALE;
+                    roadObject.yOffset = OFFSET_ROCKS_Y;
                     break;
                 case 1:
-                    sprite.ox = SpriteDimensions.ox_rocks3;
-                    sprite.oy = SpriteDimensions.oy_rocks3;
-                    sprite.fw = SpriteDimensions.fw_rocks3;
-                    sprite.fh = SpriteDimensions.fh_rocks3;
-                    sprite.xOffset = sprite.xOffset = CalcXOffset(OFFSET_ROCKS_X, RND_OFFSET_ROCKS, offset);
-                    sprite.scaleFactor = ROCKS_SCALE;
-                    sprite.yOffset = OFFSET_ROCKS_Y;
+                    roadObject.ox = SpriteDimensions.ox_rocks3;
+                    roadObject.oy = SpriteDimensions.oy_rocks3;
+                    roadObject.fw = SpriteDimensions.fw_rocks3;
+                    roadObject.fh = SpriteDimensions.fh_rocks3;
+                    roadObject.xOffset = roadObject.xOffset = CalcXOffset(OFFSET_ROCKS_X, RND_OFFSET_ROCKS, offset);
+                    roadObject.scaleFactor = ROCKS_SCALE;
+                    roadObject.yOffset = OFFSET_ROCKS_Y;
                     break;
                 case 2:
-                    sprite.ox = SpriteDimensions.ox_rocks4;
-                    sprite.oy = SpriteDimensions.oy_rocks4;
-                    sprite.fw = SpriteDimensions.fw_rocks4;
-                    sprite.fh = SpriteDimensions.fh_rocks4;
-                    sprite.xOffset = sprite.xOffset = CalcXOffset(OFFSET_ROCKS_X, RND_OFFSET_ROCKS, offset);
-                    sprite.scaleFactor = ROCKS_SCALE;
-                    sprite.yOffset = OFFSET_ROCKS_Y;
+                    roadObject.ox = SpriteDimensions.ox_rocks4;
+                    roadObject.oy = SpriteDimensions.oy_rocks4;
+                    roadObject.fw = SpriteDimensions.fw_rocks4;
+                    roadObject.fh = SpriteDimensions.fh_rocks4;
+                    roadObject.xOffset = roadObject.xOffset = CalcXOffset(OFFSET_ROCKS_X, RND_OFFSET_ROCKS, offset);
+                    roadObject.scaleFactor = ROCKS_SCALE;
+                    roadObject.yOffset = OFFSET_ROCKS_Y;
                     break;
                 case 3:
-                    sprite.ox = SpriteDimensions.ox_rocks5;
-                    sprite.oy = SpriteDimensions.oy_rocks5;
-                    sprite.fw = SpriteDimensions.fw_rocks5;
-                    sprite.fh = SpriteDimensions.fh_rocks5;
-                    sprite.xOffset = sprite.xOffset = CalcXOffset(OFFSET_ROCKS_X, RND_OFFSET_ROCKS, offset);
-                    sprite.scaleFactor = ROCKS_SCALE;
-                    sprite.yOffset = OFFSET_ROCKS_Y;
+                    roadObject.ox = SpriteDimensions.ox_rocks5;
+                    roadObject.oy = SpriteDimensions.oy_rocks5;
+                    roadObject.fw = SpriteDimensions.fw_rocks5;
+                    roadObject.fh = SpriteDimensions.fh_rocks5;
+                    roadObject.xOffset = roadObject.xOffset = CalcXOffset(OFFSET_ROCKS_X, RND_OFFSET_ROCKS, offset);
+                    roadObject.scaleFactor = ROCKS_SCALE;
+                    roadObject.yOffset = OFFSET_ROCKS_Y;
                     break;
             }
 
             // if on right of road, invert x position
             if (ePosition == RoadObjectCollection.Position.rightOfRoad)
-                sprite.invertXPos = true;
+                roadObject.invertXPos = true;
 
-            return (sprite);
+            return roadObject;
         }
     }
 }

@@ -76,7 +76,7 @@ namespace FannyGranny
             roadObject.shadowOffsetY = -10;
             roadObject.shadowZoomX = 1;
             // With a zoom of 1 across and 0.1 down, the shadow is drawn as a thin, flattened band.
-            roadObject.shadowZoomY = (float)0.1;
+            roadObject.shadowZoomY = 0.1f;
 
             switch (ePosition)
             {

@@ -90,32 +90,32 @@ namespace FannyGranny
         // GetRoadObjectInternal - create an instance of road object and return it
         protected override RoadObject GetRoadObjectInternal(int type, RoadObjectCollection.Position ePosition, float offset)
         {
-            RoadObject sprite = AllocateRoadObject();
+            RoadObject roadObject = AllocateRoadObject();
 
             // this collection
-            sprite.collection = this;
-            sprite.typeInt = type;
+            roadObject.collection = this;
+            roadObject.typeInt = type;
 
             switch (type)
             {
                 case 0:
-                    sprite.ox = SpriteDimensions.ox_spooky_tree2;
-                    sprite.oy = SpriteDimensions.oy_spooky_tree2;
-                    sprite.fw = SpriteDimensions.fw_spooky_tree2;
-                    sprite.fh = SpriteDimensions.fh_spooky_tree2;
+                    roadObject.ox = SpriteDimensions.ox_spooky_tree2;
+                    roadObject.oy = SpriteDimensions.oy_spooky_tree2;
+                    roadObject.fw = SpriteDimensions.fw_spooky_tree2;
+                    roadObject.fh = SpriteDimensions.fh_spooky_tree2;
                     // This is the only scale above 1 in these collections. The rocks use 0.55, and
                     // the cacti set none.
-                    sprite.scaleFactor = 2.500f;
+                    roadObject.scaleFactor = 2.500f;
                     // Passes 0.0 as the second argument where the desert collections pass 8.0, and
                     // a larger fixed amount of 1.25.
-                    sprite.xOffset = sprite.xOffset = CalcXOffset(OFFSET_SPOOKY_TREE, 0.0f, offset);
+                    roadObject.xOffset = roadObject.xOffset = CalcXOffset(OFFSET_SPOOKY_TREE, 0.0f, offset);
                     // Only leftOfRoad gets the left value. Any other position takes
                     // SHADOW_OFFSET_X_TREE_RIGHT.
                     if (ePosition == RoadObjectCollection.Position.leftOfRoad)
-                        sprite.shadowOffsetX = SHADOW_OFFSET_X_TREE_LEFT;
+                        roadObject.shadowOffsetX = SHADOW_OFFSET_X_TREE_LEFT;
                     else
-                        sprite.shadowOffsetX = SHADOW_OFFSET_X_TREE_RIGHT;
-                    sprite.shadowOffsetY = SHADOW_OFFSET_Y_TREE;
+                        roadObject.shadowOffsetX = SHADOW_OFFSET_X_TREE_RIGHT;
+                    roadObject.shadowOffsetY = SHADOW_OFFSET_Y_TREE;
                     break;
             }
 
@@ -124,11 +124,11 @@ namespace FannyGranny
             {
                 // Unlike the desert collections, the right side also sets flipHorizontal, together
                 // with the shadow offset chosen above.
-                sprite.invertXPos = true;
-                sprite.flipHorizontal = true;
+                roadObject.invertXPos = true;
+                roadObject.flipHorizontal = true;
             }
 
-            return (sprite);
+            return roadObject;
         }
       
     }

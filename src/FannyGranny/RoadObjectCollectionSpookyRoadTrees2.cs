@@ -122,7 +122,7 @@ namespace FannyGranny
                     }
                     else
                     {
-                        obj.shadowOffsetX = SHADOW_OFFSET_X_TREE_RIGHT; ;
+                        obj.shadowOffsetX = SHADOW_OFFSET_X_TREE_RIGHT;
                     }
                     obj.shadowOffsetY = SHADOW_OFFSET_Y_TREE;
                     break;
