@@ -413,18 +413,18 @@ namespace FannyGranny
 			// it. "GO" is drawn at 1.0 and is measured unscaled.
 			Vector2 texSize = fontLarge.MeasureString(MSG_HURRY_UP) * scale2;
 
-			Vector2 position = new Vector2(((float) camera.CameraWidth - texSize.X) / 2.0f, (float) Y_HURRY_UP);
+			Vector2 position = new Vector2((camera.CameraWidth - texSize.X) / 2.0f, Y_HURRY_UP);
 			txeHurryUp.AddGrowShrink(fontLarge, MSG_HURRY_UP, position, 0,
 				0.15f, 1.15f, scale2, true);
 			txeHurryUp.Colour = Color.Yellow;
 
 			texSize = fontLarge.MeasureString(MSG_GO);
-			position = new Vector2(((float) camera.CameraWidth - texSize.X) / 2.0f, (float) Y_GO);
+			position = new Vector2((camera.CameraWidth - texSize.X) / 2.0f, Y_GO);
 			txeGo.AddGrowShrink(fontLarge, MSG_GO, position, 0,
 				0.15f, 1.55f, 1.0f, true);
 			txeGo.Colour = Color.LightGreen;
 
-			Vector2 viewPort = new Vector2((float) camera.CameraWidth, (float) camera.CameraHeight);
+			Vector2 viewPort = new Vector2(camera.CameraWidth, camera.CameraHeight);
 			texSize = fontLarge.MeasureString(MSG_GAME_OVER);
 			// Centred at scale 1, which is the zoom the game-over effect settles to.
 			position = (viewPort - texSize) / 2;
@@ -535,7 +535,7 @@ namespace FannyGranny
 
 			/* Draw Time Label*/
 			sizeOfLabel = fontSmall.MeasureString(LABEL_TIME) * scale1;
-			pos = new Vector2(((float)camera.CameraWidth - sizeOfLabel.X) / 2, offsetY1);
+			pos = new Vector2((camera.CameraWidth - sizeOfLabel.X) / 2, offsetY1);
 
 			spriteBatch.DrawString(fontSmall, LABEL_TIME,
 										pos, Color.White, 0, Vector2.Zero,
@@ -545,7 +545,7 @@ namespace FannyGranny
 			texSize = fontLarge.MeasureString(sbRemaining) * scale2 * rtZoomHelper.CurrentScale;
 			// The width includes the pulse scale, so the time stays centred while it grows and
 			// shrinks.
-			pos = new Vector2(((float)camera.CameraWidth - texSize.X) / 2, offsetY2);
+			pos = new Vector2((camera.CameraWidth - texSize.X) / 2, offsetY2);
 
 			spriteBatch.DrawString(fontLarge, sbRemaining,
 										pos, isLowTime ? Color.Red : Color.Yellow,
@@ -558,7 +558,7 @@ namespace FannyGranny
 			texSize = fontLarge.MeasureString(tempScore) * scale3;
 			texSize2 = texSize;
 
-			pos = new Vector2(((float)camera.CameraWidth - offsetScoreLabelX - texSize.X), offsetY2);
+			pos = new Vector2((camera.CameraWidth - offsetScoreLabelX - texSize.X), offsetY2);
 			// Saved for AddScoreMessage, which places new score messages relative to this point.
 			scorePos = pos;
 
@@ -568,7 +568,7 @@ namespace FannyGranny
 			
 			sizeOfLabel = fontSmall.MeasureString(LABEL_SCORE) * scale1;
 			// Centres the label over the score text, whose width was kept in texSize2.
-			pos = new Vector2((((float)camera.CameraWidth - offsetScoreLabelX) - texSize2.X) + ((texSize2.X - sizeOfLabel.X) / 2), offsetY1);
+			pos = new Vector2(((camera.CameraWidth - offsetScoreLabelX) - texSize2.X) + ((texSize2.X - sizeOfLabel.X) / 2), offsetY1);
 			spriteBatch.DrawString(fontSmall, LABEL_SCORE,
 										pos, Color.White, 0, Vector2.Zero,
 										scale1, SpriteEffects.None, 0);

@@ -1114,7 +1114,7 @@ namespace FannyGranny
             
             // Tilt is the accumulated road offset drift, clamped to MAX_TILT_RANGE and mapped onto
             // 0..MAX_TILT_ROTATION degrees; e.g. a drift of 60 out of 120 gives a tilt of 14.
-            currentTiltRotation = (float)Util.ScaleToRange(Math.Min(Math.Abs(baseOffsetDiff), MAX_TILT_RANGE), 0, MAX_TILT_RANGE, 0, MAX_TILT_ROTATION);
+            currentTiltRotation = Util.ScaleToRange(Math.Min(Math.Abs(baseOffsetDiff), MAX_TILT_RANGE), 0, MAX_TILT_RANGE, 0, MAX_TILT_ROTATION);
             
             // Tilts under 2 snap to zero so the scooter does not jitter on almost straight road.
             if (currentTiltRotation < 2)
@@ -1419,7 +1419,7 @@ namespace FannyGranny
 
             // Progress wraps every section, so the level bar restarts after each checkpoint.
             sectionWorldPosition = worldPosition % Road.NUM_YWORLD_POSITIONS_PER_SECTION;
-            theGame.GamePlayStateManager.HUD.LevelProgressBar.SetLogicalValue((float)sectionWorldPosition);
+            theGame.GamePlayStateManager.HUD.LevelProgressBar.SetLogicalValue(sectionWorldPosition);
         }
     }
 }

@@ -642,7 +642,7 @@ namespace FannyGranny
                 float wDelta = scale1 - scale2;
                 // The scale is interpolated between the segment's two ends so that an item shrinks
                 // smoothly as it moves through the segment.
-                float wScale = scale1 - ((wy / (float)roadSegmentSize) * wDelta);
+                float wScale = scale1 - ((wy / roadSegmentSize) * wDelta);
 
 
                 // based on above wzz, lerp(interpolate between two 
@@ -883,7 +883,7 @@ namespace FannyGranny
 
             // start, finish, hill rendering all done with heights and 
             // increasing/decreasing curve factory.
-            float distanceToEndOfPlayerSegment = (((uint)pos - PLAYER_OFFSET_SEGMENT) * roadSegmentSize) - player.WorldPosition;
+            float distanceToEndOfPlayerSegment = ((pos - PLAYER_OFFSET_SEGMENT) * roadSegmentSize) - player.WorldPosition;
             RoadSegment playerSegment =
                     ((RoadGeneratorDynamic)roadGenerator).
                     roadSegments[(startIndex) % RoadGeneratorDynamic.numMaxSegmentsInMem];
@@ -1239,8 +1239,8 @@ namespace FannyGranny
             // Both buffers are filled near to far. Walking them from their ends draws the furthest
             // first, merging by world Y so that scenery and road items occlude each other
             // correctly.
-            int spriteRoIndex = (int)(spriteBuffer.Count - 1);
-            int roadItemIndex = (int)(roadItemBuffer.Count - 1);
+            int spriteRoIndex = spriteBuffer.Count - 1;
+            int roadItemIndex = roadItemBuffer.Count - 1;
 
             if (spriteRoIndex < 0 && roadItemIndex < 0)
                 return;

@@ -701,9 +701,9 @@ namespace FannyGranny
             this.maxYWorldPos = maxYWorldPos;
             this.theRoad = theRoad;
 
-            poolRoadItemInfo = new ResourcePool.Pool<RoadItemInfo>( (Action<RoadItemInfo>)null, 20, true );
-            poolCrashSprites = new ResourcePool.Pool<AutomatedSprite>( (Action<AutomatedSprite>)null, 10, true );
-            poolRoadItemSprites = new ResourcePool.Pool<AutomatedSprite>( (Action<AutomatedSprite>)null, 400, true );
+            poolRoadItemInfo = new ResourcePool.Pool<RoadItemInfo>(null, 20, true);
+            poolCrashSprites = new ResourcePool.Pool<AutomatedSprite>(null, 10, true);
+            poolRoadItemSprites = new ResourcePool.Pool<AutomatedSprite>(null, 400, true);
 
             numCarTypes = NUM_CAR_TYPES;
 
@@ -1289,7 +1289,7 @@ namespace FannyGranny
             int rnd;
 
             // rate at which we generate cars is determined as a fequency of the level, a.k.a, the player speed
-            rnd = Game1.rnd.Next((int)(10 * arrTrafficGenerationChance[ (int)theGame.Options.Difficulty ]));
+            rnd = Game1.rnd.Next(10 * arrTrafficGenerationChance[(int)theGame.Options.Difficulty]);
 
             // this should make cars generate
             if (rnd > level)
@@ -1300,7 +1300,7 @@ namespace FannyGranny
             // The spacing position is only updated once a spawn is certain, so failed rolls do not
             // push the next attempt further away.
             lastYposTrafficAllocated = yWorldPos;
-            rnd = Game1.rnd.Next((int)(10 * arrMultipleTrafficGenerationChance[ (int)theGame.Options.Difficulty ]));
+            rnd = Game1.rnd.Next(10 * arrMultipleTrafficGenerationChance[(int)theGame.Options.Difficulty]);
 
             // multiple cars
             if (rnd < level)

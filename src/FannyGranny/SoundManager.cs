@@ -148,7 +148,7 @@ namespace FannyGranny
         {
             // For example, 50 percent gives 2 * 0.5 = 1.0, the authored level, and 100 percent
             // gives 2.0.
-            float vol = (float)2 * ((float)percent / 100); //convert to float that represents a volume multiplier of 0 to 2 (XNA gives more potential volume so 2 means double as loud as the sfx were authored to be)
+            float vol = 2 * ((float)percent / 100); //convert to float that represents a volume multiplier of 0 to 2 (XNA gives more potential volume so 2 means double as loud as the sfx were authored to be)
             cat.SetVolume(vol);
         }
 
@@ -578,7 +578,7 @@ namespace FannyGranny
             if (cleanPassPitch < 50)
             {
                 cleanPassPitch++;
-                siCleanPass.Pitch = (float)cleanPassPitch / 50;
+                siCleanPass.Pitch = cleanPassPitch / 50;
             }
         }
 
@@ -633,7 +633,7 @@ namespace FannyGranny
                 scorePickupPitch++;
 
                 for (int i = 0; i < SIZE_SOUND_BUF; i++)
-                    arrSiScorePickup[i].Pitch = (float)scorePickupPitch / 80;
+                    arrSiScorePickup[i].Pitch = scorePickupPitch / 80;
             }
 
         }
@@ -645,7 +645,7 @@ namespace FannyGranny
                 boostPickupPitch++;
 
                 for (int i = 0; i < SIZE_SOUND_BUF; i++)
-                    arrSiBoostPickup[i].Pitch = (float)boostPickupPitch / 80;
+                    arrSiBoostPickup[i].Pitch = boostPickupPitch / 80;
             }
 
         }
