@@ -232,11 +232,11 @@ namespace FannyGranny
             {
                 // Keeps the scaled bar anchored to the bottom-right of the 1280 by 720 playfield,
                 // 4 pixels in from the right edge, so it grows up and to the left.
-                Pos = new Vector2(1280.0f - BarWidth * currentScale - OFFSET_X, 720.0f - FrameHeight * currentScale);
+                Pos = new Vector2(Game1.viewportWidth - BarWidth * currentScale - OFFSET_X, Game1.viewportHeight - FrameHeight * currentScale);
             }
             else
             {
-                Pos = new Vector2(1280 - BarWidth - OFFSET_X, 720 - FrameHeight);
+                Pos = new Vector2(Game1.viewportWidth - BarWidth - OFFSET_X, Game1.viewportHeight - FrameHeight);
             }
 
             Color tempCol1 = arrColours[currentColourIndex];

@@ -178,10 +178,10 @@ namespace FannyGranny
 			this.theGame = theGame;
 
 			camera = new CameraWrapper();
-			camera.CameraWidth = 1280;
-			camera.CameraHeight = 720;
-			camera.PlayfieldWidth = 1280;
-			camera.PlayfieldHeight = 720;
+			camera.CameraWidth = Game1.viewportWidth;
+			camera.CameraHeight = Game1.viewportHeight;
+			camera.PlayfieldWidth = Game1.viewportWidth;
+			camera.PlayfieldHeight = Game1.viewportHeight;
 			camera.Reset();
 
 			boostBar = new BoostBar(theGame);
@@ -194,7 +194,7 @@ namespace FannyGranny
 			txeGo = new TextEffects(theGame);
 			txeEffectsGameOver = new TextEffects(theGame);
 
-			Rectangle viewPortRect = new Rectangle(0, 0, 1280, 720);
+			Rectangle viewPortRect = new Rectangle(0, 0, Game1.viewportWidth, Game1.viewportHeight);
 			floatingScores = new FloatingScores(viewPortRect, theGame);
 			popOutAlien = new PopOutAlien(viewPortRect, theGame);
 
