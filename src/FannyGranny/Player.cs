@@ -38,7 +38,7 @@ namespace FannyGranny
         float prevScoreWorldPosition = 10;
         const float DECELERATION_OFF_ROAD = 10;
         float turning = 300;
-        float breaking = 20;
+        float braking = 20;
         float acceleration = 10;
         public const float maxBoostSpeed = 50.0f;
         float accelerationBoost = 20;
@@ -259,7 +259,7 @@ namespace FannyGranny
 
             turning = 300;
 
-            breaking = 20;
+            braking = 20;
             acceleration = 10;
             this.accelerationBoost = 20;
             deceleration = 7;
@@ -402,46 +402,46 @@ namespace FannyGranny
             textureShadow = theGame.Content.Load<Texture2D>("images/car_sheet");
 
             // All scooter poses use one sheet; origin picks each frame's cell on it.
-            playerNormal = new AutomatedSprite(textureScooter, Vector2.Zero, new Point(238, 358), 0,
+            playerNormal = new AutomatedSprite(textureScooter, Vector2.Zero, new Point(SpriteDimensions.fw_playerNormal, SpriteDimensions.fh_playerNormal), 0,
                 new Point(0, 0), new Point(1, 1), Vector2.Zero, 0, "", 0);
 
-            playerNormal.origin.X = 2158;
-            playerNormal.origin.Y = 624;
+            playerNormal.origin.X = SpriteDimensions.ox_playerNormal;
+            playerNormal.origin.Y = SpriteDimensions.oy_playerNormal;
             playerNormal.Scale = playerScale;
 
-            playerBoosting = new AutomatedSprite(textureScooterBoost, Vector2.Zero, new Point(238, 358), 0,
+            playerBoosting = new AutomatedSprite(textureScooterBoost, Vector2.Zero, new Point(SpriteDimensions.fw_playerBoost, SpriteDimensions.fh_playerBoost), 0,
                 new Point(0, 0), new Point(1, 1), Vector2.Zero, 0, "", 0);
 
-            playerBoosting.origin.X = 1920;
-            playerBoosting.origin.Y = 982;
+            playerBoosting.origin.X = SpriteDimensions.ox_playerBoost;
+            playerBoosting.origin.Y = SpriteDimensions.oy_playerBoost;
             playerBoosting.Scale = playerScale;
 
-            playerBraking = new AutomatedSprite(textureScooterBraking, Vector2.Zero, new Point(238, 358), 0,
+            playerBraking = new AutomatedSprite(textureScooterBraking, Vector2.Zero, new Point(SpriteDimensions.fw_playerBrake, SpriteDimensions.fh_playerBrake), 0,
                 new Point(0, 0), new Point(1, 1), Vector2.Zero, 0, "", 0);
 
-            playerBraking.origin.X = 1920;
-            playerBraking.origin.Y = 624;
+            playerBraking.origin.X = SpriteDimensions.ox_playerBrake;
+            playerBraking.origin.Y = SpriteDimensions.oy_playerBrake;
             playerBraking.Scale = playerScale;
 
-            playerLeft = new AutomatedSprite(textureScooter, Vector2.Zero, new Point(547, 422), 0,
+            playerLeft = new AutomatedSprite(textureScooter, Vector2.Zero, new Point(SpriteDimensions.fw_playerLeft, SpriteDimensions.fh_playerLeft), 0,
                 new Point(0, 0), new Point(1, 1), Vector2.Zero, 0, "", 0);
 
-            playerLeft.origin.X = 547;
-            playerLeft.origin.Y = 0;
+            playerLeft.origin.X = SpriteDimensions.ox_playerLeft;
+            playerLeft.origin.Y = SpriteDimensions.oy_playerLeft;
             playerLeft.Scale = playerScale;
 
-            playerRight = new AutomatedSprite(textureScooter, Vector2.Zero, new Point(547, 422), 0,
+            playerRight = new AutomatedSprite(textureScooter, Vector2.Zero, new Point(SpriteDimensions.fw_playerRight, SpriteDimensions.fh_playerRight), 0,
                 new Point(0, 0), new Point(1, 1), Vector2.Zero, 0, "", 0);
 
-            playerRight.origin.X = 1094;
-            playerRight.origin.Y = 0;
+            playerRight.origin.X = SpriteDimensions.ox_playerRight;
+            playerRight.origin.Y = SpriteDimensions.oy_playerRight;
             playerRight.Scale = playerScale;
 
-            playerShadow = new AutomatedSprite(textureShadow, Vector2.Zero, new Point(547, 84), 0,
+            playerShadow = new AutomatedSprite(textureShadow, Vector2.Zero, new Point(SpriteDimensions.fw_playerShadow, SpriteDimensions.fh_playerShadow), 0,
                 new Point(0, 0), new Point(1, 1), Vector2.Zero, 0, "", 0);
 
-            playerShadow.origin.X = 0;
-            playerShadow.origin.Y = 1688;
+            playerShadow.origin.X = SpriteDimensions.ox_playerShadow;
+            playerShadow.origin.Y = SpriteDimensions.oy_playerShadow;
             playerShadow.Scale = scaleShadow;
 
             currentPlayerSprite = playerNormal;
@@ -826,7 +826,7 @@ namespace FannyGranny
                             theRoad.SmokeEffect1.Trigger(currentPlayerSprite.Position + (this.leftWheelOrigin * currentPlayerSprite.Scale));
                             theRoad.SmokeEffect2.Trigger(currentPlayerSprite.Position + (this.rightWheelOrigin * currentPlayerSprite.Scale));
                         }
-                        speed -= breaking * elapsed;
+                        speed -= braking * elapsed;
                         theGame.SoundManager.StopPlayerMotorSound();
                     }
                 }
@@ -1191,10 +1191,10 @@ namespace FannyGranny
             set { this.deceleration = value; }
         }
 
-        public float Breaking
+        public float Braking
         {
-            get { return this.breaking; }
-            set { this.breaking = value; }
+            get { return this.braking; }
+            set { this.braking = value; }
         }
 
         public float Turning

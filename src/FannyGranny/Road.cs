@@ -98,7 +98,7 @@ namespace FannyGranny
         /// move into and out of the draw range.  Also we have
         /// the decoy anim.
         /// </summary>
-        private int nextRoadObectsChangeSegment;
+        private int nextRoadObjectsChangeSegment;
 
         /// <summary>
         /// The next time we up the severity of the level
@@ -280,7 +280,7 @@ namespace FannyGranny
 
             // Object and severity changes are scheduled one object buffer ahead of the section
             // boundaries so that generation can finish before the player arrives.
-            nextRoadObectsChangeSegment = NUM_SCENERY_CHANGE_SEGMENTS - roadScenery.SizeRoadObjectBuffer - PLAYER_OFFSET_SEGMENT;
+            nextRoadObjectsChangeSegment = NUM_SCENERY_CHANGE_SEGMENTS - roadScenery.SizeRoadObjectBuffer - PLAYER_OFFSET_SEGMENT;
             nextRoadLevelSeveritySegment = NUM_SEGMENTS_PER_SECTION - roadScenery.SizeRoadObjectBuffer - PLAYER_OFFSET_SEGMENT;
 
             // optimisation, no need to pass this many parameters every frame to the
@@ -1914,9 +1914,9 @@ namespace FannyGranny
 
             // Road objects start changing ahead of the scenery change by the object buffer size,
             // so new objects are already generated when the scenery switches.
-            if (segmentNumber >= nextRoadObectsChangeSegment)
+            if (segmentNumber >= nextRoadObjectsChangeSegment)
             {
-                nextRoadObectsChangeSegment += NUM_SCENERY_CHANGE_SEGMENTS;
+                nextRoadObjectsChangeSegment += NUM_SCENERY_CHANGE_SEGMENTS;
                 roadScenery.StartRoadObjectsChange();
             }
 

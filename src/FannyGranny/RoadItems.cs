@@ -953,43 +953,43 @@ namespace FannyGranny
             {
                 case eItemType.BLUE_CAR:
                     texture = textureCarsBlue;
-                    originX = 0;
-                    originY = 0;
+                    originX = SpriteDimensions.ox_car_blue;
+                    originY = SpriteDimensions.oy_car_blue;
                     break;
                 case eItemType.RED_CAR:
                     texture = textureCarsRed;
-                    originX = 1641;
-                    originY = 0;
+                    originX = SpriteDimensions.ox_car_red;
+                    originY = SpriteDimensions.oy_car_red;
                     break;
                 case eItemType.GREEN_CAR:
                     texture = textureCarsGreen;
-                    originX = 0;
-                    originY = 422;
+                    originX = SpriteDimensions.ox_car_green;
+                    originY = SpriteDimensions.oy_car_green;
                     break;
                 case eItemType.ORANGE_CAR:
                     texture = textureCarsOrange;
-                    originX = 1641;
-                    originY = 844;
+                    originX = SpriteDimensions.ox_car_orange;
+                    originY = SpriteDimensions.oy_car_orange;
                     break;
                 case eItemType.YELLOW_CAR:
                     texture = textureCarsYellow;
-                    originX = 1641;
-                    originY = 422;
+                    originX = SpriteDimensions.ox_car_yellow;
+                    originY = SpriteDimensions.oy_car_yellow;
                     break;
                 case eItemType.PURPLE_CAR:
                     texture = textureCarsPurple;
-                    originX = 0;
-                    originY = 1266;
+                    originX = SpriteDimensions.ox_car_purple;
+                    originY = SpriteDimensions.oy_car_purple;
                     break;
                 case eItemType.PINK_CAR:
                     texture = textureCarsPink;
-                    originX = 0;
-                    originY = 844;
+                    originX = SpriteDimensions.ox_car_pink;
+                    originY = SpriteDimensions.oy_car_pink;
                     break;
             }
 
             Sprite s = poolRoadItemSprites.New("cs");
-            s.Init(texture, new Vector2(x, y), new Point(547, 422), 0, new Point(0, 0), new Point(1, 1), Vector2.Zero, 0, "", 0);
+            s.Init(texture, new Vector2(x, y), new Point(SpriteDimensions.fw_car, SpriteDimensions.fh_car), 0, new Point(0, 0), new Point(1, 1), Vector2.Zero, 0, "", 0);
             s.Scale = originalCarScale;
             s.origin.X = originX;
             s.origin.Y = originY;

@@ -118,9 +118,9 @@ namespace FannyGranny
             InitPattern();
         }
 
-        public RoadObjectPattern(int numSements, int numPatternObjects, int interval)
+        public RoadObjectPattern(int numSegments, int numPatternObjects, int interval)
         {
-            ResetPattern(numSements, numPatternObjects, interval);
+            ResetPattern(numSegments, numPatternObjects, interval);
         }
 
         public void SetEqualRepeating(int numPatternObjects, int interval)
@@ -163,9 +163,9 @@ namespace FannyGranny
         // - Function: ResetPattern
         // - Description: resets pattern
         /////////////////////////////////////////////////
-        public void ResetPattern(int numSements, int numPatternObjects, int interval)
+        public void ResetPattern(int numSegments, int numPatternObjects, int interval)
         {
-            this.numSegments = numSements;
+            this.numSegments = numSegments;
             this.numPatternObjects = numPatternObjects;
             this.interval = interval;
 
