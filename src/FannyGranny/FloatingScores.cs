@@ -127,7 +127,7 @@ namespace FannyGranny
             new Color(0,255,255), new Color(255,0,255), new Color(255,20,147)};
 
         //curve pool
-        private Pool<QuadBezierCurveController> curvePool = new Pool<QuadBezierCurveController>(null, 200, true);
+        private Pool<QuadBezierCurveController> curvePool = new Pool<QuadBezierCurveController>(null, PoolConstants.floatingScoresCapacity, true);
        
         public FloatingScores(Rectangle clientRect, Game theGame):base(clientRect, theGame)
         {
@@ -314,7 +314,7 @@ namespace FannyGranny
         public override int PoolCapacity
         {
             // Read by the base constructor to size the sprite pool.
-            get { return 200; }
+            get { return PoolConstants.floatingScoresCapacity; }
         }
 
 

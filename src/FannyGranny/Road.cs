@@ -137,8 +137,8 @@ namespace FannyGranny
         private int prevStartIndex;
         private int prevEndIndex;
         private float baseOffset;
-        private List<Sprite> roadItemBuffer = new List<Sprite>(100);
-        private List<Sprite> spriteBuffer = new List<Sprite>(1024);
+        private List<Sprite> roadItemBuffer = new List<Sprite>(PoolConstants.roadItemBufferCapacity);
+        private List<Sprite> spriteBuffer = new List<Sprite>(PoolConstants.roadSpriteBufferCapacity);
         
         private bool isTrafficCollision;
         private bool isNearMiss;

@@ -701,9 +701,9 @@ namespace FannyGranny
             this.maxYWorldPos = maxYWorldPos;
             this.theRoad = theRoad;
 
-            poolRoadItemInfo = new ResourcePool.Pool<RoadItemInfo>(null, 20, true);
-            poolCrashSprites = new ResourcePool.Pool<AutomatedSprite>(null, 10, true);
-            poolRoadItemSprites = new ResourcePool.Pool<AutomatedSprite>(null, 400, true);
+            poolRoadItemInfo = new ResourcePool.Pool<RoadItemInfo>(null, PoolConstants.roadItemInfoCapacity, true);
+            poolCrashSprites = new ResourcePool.Pool<AutomatedSprite>(null, PoolConstants.roadItemCrashSpriteCapacity, true);
+            poolRoadItemSprites = new ResourcePool.Pool<AutomatedSprite>(null, PoolConstants.roadItemSpriteCapacity, true);
 
             numCarTypes = NUM_CAR_TYPES;
 

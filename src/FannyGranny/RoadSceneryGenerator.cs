@@ -327,9 +327,9 @@ namespace FannyGranny
 
             // Each pooled list is given a capacity of 40 when it is created.
             poolListRoadObjects = new Pool<List<RoadObject>>(
-                l => l.Capacity = poolListRoadObjectsCapacity, 4000, true);
+                l => l.Capacity = poolListRoadObjectsCapacity, PoolConstants.roadObjectsListCapacity, true);
 
-            poolRoadObjects = new Pool<RoadObject>(null, 4000, true);
+            poolRoadObjects = new Pool<RoadObject>(null, PoolConstants.roadObjectsCapacity, true);
             poolSprites = new Pool<AutomatedSprite>(null, 4000, true);
 
             if (IsFixedSize())

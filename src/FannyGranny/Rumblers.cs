@@ -27,7 +27,7 @@ namespace FannyGranny
         /// foreach over it would throw.
         /// </summary>
         private List<Rumble> rumblesToRemoveList = new List<Rumble>(20);
-        private ResourcePool.Pool<Rumble> rumblePool = new ResourcePool.Pool<Rumble>(null, 12, true);
+        private ResourcePool.Pool<Rumble> rumblePool = new ResourcePool.Pool<Rumble>(null, PoolConstants.rumblersCapacity, true);
 
         public Rumblers()
         {
