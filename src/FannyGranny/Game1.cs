@@ -447,7 +447,7 @@ namespace FannyGranny
             // prompted once.
             if (!deviceSelectorShown && !Guide.IsVisible)
             {
-                delayCounter += (float)gameTime.ElapsedGameTime.TotalSeconds;
+                delayCounter += elapsedTime;
                 if (delayCounter >= 1f)
                 {
                     deviceSelectorShown = true;

@@ -139,7 +139,7 @@ namespace GameStateManagement
             theRoad = new Road(ScreenManager.Game as Game1, isGameActive);
             // The road is set up before the snow level and music are chosen, because both depend
             // on the scenery it generates.
-            theRoad.Initialize(1380, 820, 1280, 720);
+            theRoad.Initialize(Game1.playfieldWidth, Game1.playfieldHeight, Game1.viewportWidth, Game1.viewportHeight);
             theRoad.LoadContent();
 
             (ScreenManager.Game as Game1).Road = theRoad;
@@ -568,34 +568,34 @@ namespace GameStateManagement
             {
                 // The camera position is clamped to 650 to 730 on X and 370 to 450 on Y, so
                 // panning stops at the edges.
-                if (currentCamPos.Y - stepTranslate > 370)
+                if (currentCamPos.Y - stepTranslate > Game1.minCameraY)
                     theCamera.Pos = new Vector2(currentCamPos.X, currentCamPos.Y - stepTranslate);
                 else
-                    theCamera.Pos = new Vector2(currentCamPos.X, 370);
+                    theCamera.Pos = new Vector2(currentCamPos.X, Game1.minCameraY);
             }
 
             if (keyState.IsKeyDown(Keys.NumPad2))
             {
-                if (currentCamPos.Y + stepTranslate < 450)
+                if (currentCamPos.Y + stepTranslate < Game1.maxCameraY)
                     theCamera.Pos = new Vector2(currentCamPos.X, currentCamPos.Y + stepTranslate);
                 else
-                    theCamera.Pos = new Vector2(currentCamPos.X, 450);
+                    theCamera.Pos = new Vector2(currentCamPos.X, Game1.maxCameraY);
             }
 
             if (keyState.IsKeyDown(Keys.NumPad4))
             {
-                if (currentCamPos.X - stepTranslate > 650)
+                if (currentCamPos.X - stepTranslate > Game1.minCameraX)
                     theCamera.Pos = new Vector2(currentCamPos.X - stepTranslate, currentCamPos.Y);
                 else
-                    theCamera.Pos = new Vector2(650, currentCamPos.Y);
+                    theCamera.Pos = new Vector2(Game1.minCameraX, currentCamPos.Y);
             }
 
             if (keyState.IsKeyDown(Keys.NumPad6))
             {
-                if (currentCamPos.X + stepTranslate < 730)
+                if (currentCamPos.X + stepTranslate < Game1.maxCameraX)
                     theCamera.Pos = new Vector2(currentCamPos.X + stepTranslate, currentCamPos.Y);
                 else
-                    theCamera.Pos = new Vector2(730   , currentCamPos.Y);
+                    theCamera.Pos = new Vector2(Game1.maxCameraX, currentCamPos.Y);
             }
         }
 
@@ -640,10 +640,9 @@ namespace GameStateManagement
 
 
             // add the mercury effects (these are particle systems that render on top of the main sprite rendering...)
-            Matrix currentCameraMatrix;
             // The same camera matrix is used for all particle effects and the snow, so they stay
             // in line with the road sprites.
-            currentCameraMatrix = (ScreenManager.Game as Game1).camera.GetMatrix(ScreenManager.GraphicsDevice);
+            Matrix currentCameraMatrix = (ScreenManager.Game as Game1).camera.GetMatrix(ScreenManager.GraphicsDevice);
 
           
 
