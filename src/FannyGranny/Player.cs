@@ -56,7 +56,7 @@ namespace FannyGranny
         const float invincibleTimeInit = 1.5f;
         const float fadeTimeInit = 0.1f;
         float currentInvincibleTime = invincibleTimeInit;
-        float currentFadeTime = 0.1f;
+        float currentFadeTime = fadeTimeInit;
         const float pauseTime = 1.0f;
         byte alpha = 255;
 
@@ -359,7 +359,7 @@ namespace FannyGranny
         /// The position advances by the whole speed each frame, so one frame moves at most
         /// MaxSpeed.
         /// </summary>
-        public float GetMaximumMovmentPerFrame()
+        public float GetMaximumMovementPerFrame()
         {
             return this.MaxSpeed;
         }

@@ -868,7 +868,7 @@ namespace FannyGranny
 
             // The current index sits PLAYER_OFFSET_SEGMENT segments behind the player so that the
             // segment under the car is drawn too. It can be negative for the first two segments.
-            int startIndex = CalcCurrentindex();
+            int startIndex = CalcCurrentIndex();
 
             // moved here from inside GenerateSegments due to street memory clean up
             if (startIndex != prevStartIndex)
@@ -1297,11 +1297,10 @@ namespace FannyGranny
 
         private int CalcAbsoluteIndex()
         {
-            int pos = (int)Math.Floor(player.WorldPosition / roadSegmentSize);
-            return pos;
+            return (int)Math.Floor(player.WorldPosition / roadSegmentSize);
         }
 
-        private int CalcCurrentindex()
+        private int CalcCurrentIndex()
         {
             int pos = (int)Math.Floor(player.WorldPosition / roadSegmentSize);
             return pos - PLAYER_OFFSET_SEGMENT;
@@ -1444,7 +1443,7 @@ namespace FannyGranny
         /// </summary>
         private void WindBackPlayer()
         {
-            int startIndex = CalcCurrentindex();
+            int startIndex = CalcCurrentIndex();
             if (startIndex > currentPlayerWindBackSegmentIndex)
             {
                 currentPlayerWindBackSegmentIndex = startIndex;

@@ -566,9 +566,7 @@ namespace FannyGranny
             Viewport vp = theGame.GraphicsDevice.Viewport;
             Vector2 vecViewport = new Vector2(vp.Width, vp.Height);
             Vector2 vecScaled = vecViewport * te.scale * te.scaleOrig;
-            Vector2 vecLower = ((vecViewport - vecScaled) / 2) + (te.origPos * te.scale * te.scaleOrig);
-
-            return vecLower;
+            return ((vecViewport - vecScaled) / 2) + (te.origPos * te.scale * te.scaleOrig);
         }
 
         #endregion
