@@ -159,7 +159,7 @@ namespace FannyGranny
             pauseForSpeechTimeElapsed = 0f;
             // The corner must be chosen before positions and flips are set, since the switch below
             // reads it.
-            CalcRndomScreenSide();
+            CalcRandomScreenSide();
             // Positions are recomputed on each start from the current viewport, so a changed
             // screen size is taken up.
             CalcStartAndEndpositions();
@@ -216,7 +216,7 @@ namespace FannyGranny
         /// <summary>
         /// rnd.Next(4) returns 0 to 3, so each corner is equally likely.
         /// </summary>
-        private void CalcRndomScreenSide()
+        private void CalcRandomScreenSide()
         {
             int dir = rnd.Next(4);
             switch (dir)

@@ -844,7 +844,7 @@ namespace FannyGranny
                 }
             }
             
-            DrawRoadOjectsAndItems(spriteBatch, gameTime, spriteBuffer, roadItemBuffer);
+            DrawRoadObjectsAndItems(spriteBatch, gameTime, spriteBuffer, roadItemBuffer);
 
             roadItems.Draw(gameTime, spriteBatch);
         }
@@ -1234,7 +1234,7 @@ namespace FannyGranny
             }      
         }
 
-        private void DrawRoadOjectsAndItems(SpriteBatch spriteBatch, GameTime gameTime, List<Sprite> spriteBuffer, List<Sprite> roadItemBuffer)
+        private void DrawRoadObjectsAndItems(SpriteBatch spriteBatch, GameTime gameTime, List<Sprite> spriteBuffer, List<Sprite> roadItemBuffer)
         {
             // Both buffers are filled near to far. Walking them from their ends draws the furthest
             // first, merging by world Y so that scenery and road items occlude each other

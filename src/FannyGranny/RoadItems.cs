@@ -713,7 +713,7 @@ namespace FannyGranny
         /// <summary>
         /// Counts every item in the bucket, including items from segments 2000 apart that share it.
         /// </summary>
-        public int GetNumRoatItemsForSegment(int seg)
+        public int GetNumRoadItemsForSegment(int seg)
         {
             int mapSeg = seg % MAX_MAP_SIZE;
 

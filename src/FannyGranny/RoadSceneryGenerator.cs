@@ -184,7 +184,7 @@ namespace FannyGranny
                 this.currentSceneryIndex = Game1.rnd.Next(numSceneryTypes);
                 this.currentSceneryType = (eSceneryTypes)this.currentSceneryIndex;
                 this.currentRoadObjectType = (eSceneryTypes)this.currentSceneryIndex;
-                this.nextSceneryIndex = GetNexSceneryIndex(this.currentSceneryIndex);
+                this.nextSceneryIndex = GetNextSceneryIndex(this.currentSceneryIndex);
                 this.nextSceneryType = (eSceneryTypes)this.nextSceneryIndex;
                 this.nextRoadObjectType = (eSceneryTypes)this.nextSceneryIndex;
             }
@@ -396,7 +396,7 @@ namespace FannyGranny
             return true;
         }
 
-        private int GetNexSceneryIndex(int i)
+        private int GetNextSceneryIndex(int i)
         {
             int numSceneryTypes = NUM_SCENERY_TYPES;
             // Wraps around after the last theme. Example: 4 (spooky) gives 0 (grassy).
@@ -414,9 +414,9 @@ namespace FannyGranny
         /// </summary>
         private void IncrementSceneryTypes()
         {
-            currentSceneryIndex = GetNexSceneryIndex((int)currentSceneryType);
+            currentSceneryIndex = GetNextSceneryIndex((int)currentSceneryType);
             currentSceneryType = (eSceneryTypes)currentSceneryIndex;
-            nextSceneryIndex = GetNexSceneryIndex((int)currentSceneryType);
+            nextSceneryIndex = GetNextSceneryIndex((int)currentSceneryType);
             nextSceneryType = (eSceneryTypes)nextSceneryIndex;
         }
 
