@@ -531,7 +531,7 @@ namespace FannyGranny
 
         Vector2 carCrashSpeed = new Vector2( 600, -100 );
         float carCrashZoomSpeed = 1.5f;
-        List<AutomatedSprite> listCurentCrashSprites = new List<AutomatedSprite>(10);
+        List<AutomatedSprite> listCurrentCrashSprites = new List<AutomatedSprite>(10);
         List<AutomatedSprite> listRemoveCrashSprites = new List<AutomatedSprite>(10);
 
         #region road objects animator
@@ -807,12 +807,12 @@ namespace FannyGranny
 
             s.Scale = originalCrashCarScale;
 
-            listCurentCrashSprites.Add(s);
+            listCurrentCrashSprites.Add(s);
         }
         public void RemoveCrashSprite(AutomatedSprite s)
         {
             poolCrashSprites.Return(s);
-            listCurentCrashSprites.Remove(s);
+            listCurrentCrashSprites.Remove(s);
         }
         // we modulo the value for MAT_MAPSIZE as segments just get bigger and bigger as the game runs
         // and will exceed the index of the array otherwise!
@@ -1901,7 +1901,7 @@ namespace FannyGranny
         public virtual void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
 
-            foreach( Sprite s in this.listCurentCrashSprites )
+            foreach( Sprite s in this.listCurrentCrashSprites )
             {
                 s.Draw( gameTime, spriteBatch );
             }
@@ -2013,7 +2013,7 @@ namespace FannyGranny
 
             this.listRemoveCrashSprites.Clear();
 
-            foreach ( AutomatedSprite s in this.listCurentCrashSprites )
+            foreach ( AutomatedSprite s in this.listCurrentCrashSprites )
             {
                 // The shrink rate is 0.82 / 1.5 per second, so a crash sprite that starts at scale
                 // 0.82 disappears after about 1.5 seconds.

@@ -42,13 +42,13 @@ namespace FannyGranny
         /// Raised at each completed full turn, when the elapsed turn time reaches rotateTime and
         /// the angle has reached its end value.
         /// </summary>
-        public event TextEffectEventHandler RoatateFinishedEvent;
+        public event TextEffectEventHandler RotateFinishedEvent;
 
         /// <summary>
         /// Raised when the overall rotate time runs out; this is only checked at the end of a turn,
         /// so the spin always finishes on a turn boundary.
         /// </summary>
-        public event TextEffectEventHandler RoatateTotalFinishedEvent;
+        public event TextEffectEventHandler RotateTotalFinishedEvent;
 
         /// <summary>
         /// Raised each time a shrink half-cycle ends; grow and shrink alternate forever, so this
@@ -439,14 +439,14 @@ namespace FannyGranny
                 {
                     if (MathHelper.ToDegrees(te.rotation) >= 360f)
                     {
-                        if (RoatateFinishedEvent != null) RoatateFinishedEvent(this, EventArgs.Empty);
+                        if (RotateFinishedEvent != null) RotateFinishedEvent(this, EventArgs.Empty);
                         te.rotateTimeElapsed = 0f;
                         te.rotation = 0f;
                     }
 
                     if (te.rotateTotalTimeElapsed >= te.rotateTotalTime)
                     {
-                        if (RoatateTotalFinishedEvent != null) RoatateTotalFinishedEvent(this, EventArgs.Empty);
+                        if (RotateTotalFinishedEvent != null) RotateTotalFinishedEvent(this, EventArgs.Empty);
                         te.isFinishedRotating = true;
                     }
                 }
@@ -454,7 +454,7 @@ namespace FannyGranny
                 {
                     if (MathHelper.ToDegrees(te.rotation) <= 0f)
                     {
-                        if (RoatateFinishedEvent != null) RoatateFinishedEvent(this, EventArgs.Empty);
+                        if (RotateFinishedEvent != null) RotateFinishedEvent(this, EventArgs.Empty);
                         te.rotateTimeElapsed = 0f;
                         // The counter-clockwise reset uses 1, not 0, so the <= 0 test does not
                         // fire again on the very next check.
@@ -463,7 +463,7 @@ namespace FannyGranny
 
                     if (te.rotateTotalTimeElapsed >= te.rotateTotalTime)
                     {
-                        if (RoatateTotalFinishedEvent != null) RoatateTotalFinishedEvent(this, EventArgs.Empty);
+                        if (RotateTotalFinishedEvent != null) RotateTotalFinishedEvent(this, EventArgs.Empty);
                         te.isFinishedRotating = true;
                     }
                 }
