@@ -15,7 +15,7 @@ namespace FannyGranny
     using Microsoft.Xna.Framework.GamerServices;
     using System.Collections.Generic;
 
-    // Plays all game soundsq
+    // Plays all game sounds
     public class SoundManager
     {
         /// <summary>
